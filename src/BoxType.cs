@@ -1,0 +1,10 @@
+/*
+ * Kinds of box: default, tilted or growing.
+ */
+using UnityEngine;
+
+public enum BoxType {
+    Default,
+    Tilted,
+    Growing
+}

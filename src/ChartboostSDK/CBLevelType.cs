@@ -1,0 +1,18 @@
+#if !(UNITY_WINRT && !WINDOWS_PHONE8)
+
+using UnityEngine;
+using ChartboostSDK;
+
+namespace ChartboostSDK
+{
+	public enum CBLevelType
+	{
+		HIGHEST_LEVEL_REACHED = 1,
+		CURRENT_AREA = 2,
+		CHARACTER_LEVEL = 3,
+		OTHER_SEQUENTIAL = 4,
+	    OTHER_NONSEQUENTIAL = 5
+	}
+}
+
+#endif

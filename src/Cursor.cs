@@ -1,0 +1,11 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Cursor : MonoBehaviour {
+
+    void Start() {
+    }
+
+    void Update() {
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Four directions: front, back, left and right.
+ */
+using UnityEngine;
+
+public enum Direction {
+    Front,
+    Back,
+    Left,
+    Right
+}

@@ -1,0 +1,5 @@
+using Bingo;
+
+public class EnemyView : View
+{
+}

@@ -1,0 +1,12 @@
+/*
+ * Choices of entry animation: four rotation kinds and one move.
+ */
+using UnityEngine;
+
+public enum EntryAnimation {
+    RotateAround,
+    RotateLeft,
+    RotateRight,
+    RotateToZero,
+    MoveTo
+}

@@ -1,0 +1,6 @@
+using Bingo.Talrorex;
+
+public class GameStateMachineView : StateMachineView
+{
+
+}

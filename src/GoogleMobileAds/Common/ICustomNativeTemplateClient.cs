@@ -1,0 +1,24 @@
+/*
+ * Access to a loaded custom native template ad: its template ID, asset names, and text or image
+ * bytes by key, plus reporting clicks and impressions.
+ */
+using GoogleMobileAds.Api;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Common
+{
+    public interface ICustomNativeTemplateClient
+    {
+        string GetTemplateId();
+
+        byte[] GetImageByteArray(string key);
+
+        List<string> GetAvailableAssetNames();
+
+        string GetText(string key);
+
+        void PerformClick(string assetName);
+
+        void RecordImpression();
+    }
+}

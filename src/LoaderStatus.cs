@@ -1,0 +1,8 @@
+/*
+ * Loader status with a single Complete value.
+ */
+using UnityEngine;
+
+public enum LoaderStatus {
+    Complete
+}

@@ -1,0 +1,6 @@
+using Bingo;
+using UnityEngine;
+
+public class MainMenuBoxView : View<SonicSurge>
+{
+}

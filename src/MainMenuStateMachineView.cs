@@ -1,0 +1,5 @@
+using Bingo.Talrorex;
+
+public class MainMenuStateMachineView : StateMachineView
+{
+}

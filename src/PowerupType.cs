@@ -1,0 +1,13 @@
+/*
+ * Power-up kinds: invincibility, magnet, jump, boost, near miss and overtake.
+ */
+using UnityEngine;
+
+public enum PowerupType {
+    Invincible,
+    Magnet,
+    Jump,
+    Boost,
+    NearMiss,
+    Overtake
+}

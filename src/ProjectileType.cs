@@ -1,0 +1,10 @@
+/*
+ * Projectile kinds: gun, missile and laser.
+ */
+using UnityEngine;
+
+public enum ProjectileType {
+    GUN,
+    MISSILE,
+    LASER
+}

@@ -1,0 +1,10 @@
+/*
+ * Quest categories: ability, upgrades and parts.
+ */
+using UnityEngine;
+
+public enum QuestType {
+    Ability,
+    Upgrades,
+    Parts
+}

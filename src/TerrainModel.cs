@@ -1,0 +1,6 @@
+using UnityEngine;
+using Bingo;
+
+public class TerrainModel : Bingo.Model
+{
+}

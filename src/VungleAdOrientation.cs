@@ -1,0 +1,7 @@
+/// <summary>
+/// Ad orientation choice: rotate automatically or match the video.
+/// </summary>
+public enum VungleAdOrientation {
+    AutoRotate,
+    MatchVideo,
+}
