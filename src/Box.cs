@@ -1,3 +1,4 @@
+using Bingo;
 using DG.Tweening;
 using UnityEngine;
 

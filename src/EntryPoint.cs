@@ -2,11 +2,6 @@ using Bingo.Talrorex;
 using DG.Tweening;
 using UnityEngine;
 
-public enum EntryAnimation
-{
-    RotateAround, RotateLeft, RotateRight, RotateToZero, MoveTo
-}
-
 public class EntryPoint : MonoBehaviour
 {
     public EntryAnimation animation;

@@ -211,12 +211,12 @@ public class GhostController : Controller
         {
             Debug.LogWarning("StartRecord");
             recordingLastRunFilm = null;
-            replayLastRunRecorder.AddActor("ShipT", shipController.view.shipTransform, true, isCheckInterval: true);
+            replayLastRunRecorder.AddActor("ShipT", shipController.view.shipTransform, true);
             replayLastRunRecorder.AddActor("ShipR", shipController.view.shipRigidBody.transform, false, true, true);
 
             replayLastRunRecorder.StartRecording();
 
-            replayBestRunRecorder.AddActor("ShipT", shipController.view.shipTransform, true, isCheckInterval: true);
+            replayBestRunRecorder.AddActor("ShipT", shipController.view.shipTransform, true);
             replayBestRunRecorder.AddActor("ShipR", shipController.view.shipRigidBody.transform, false, true, true);
         }
     }

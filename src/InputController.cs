@@ -56,7 +56,7 @@ public class InputController : Controller
     // Update is called once per frame
     void Update()
     {
-        if (SettingsController.CurrentControlMethod == ControllerMethod.Drag)
+        if (SettingsController.CurrentControlMethod == SettingsController.ControlMethod.Tap)
         {
             DetectTouch();
         }

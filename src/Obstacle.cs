@@ -2,6 +2,7 @@
  * Holds state shared by trigger obstacles: the seed, the used-once flag, the moving child and the
  * random source.
  */
+using Bingo;
 using UnityEngine;
 
 public class Obstacle : EMonoBehaviour

@@ -4,6 +4,7 @@
  * then pushes it away from colliders on layers 10, 14 and 15 until a check finds none.
  * PlayPowerupAudio plays the sound for its type.
  */
+using Bingo;
 using UnityEngine;
 
 public class Powerup : EMonoBehaviour

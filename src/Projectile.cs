@@ -5,6 +5,7 @@
  * is ignored; any other collider sends a missed-shot message. Both of those cases call Destruct.
  * OnEnable resets the flags each time the pool reactivates the object.
  */
+using Bingo;
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;

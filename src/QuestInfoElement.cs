@@ -4,7 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using DataHandler = Bingo.Talrorex.DataHandler;
-using MissionData = Bingo.Talrorex.MissionData;
+using MissionData = global::MissionData;
 
 public class QuestInfoElement : MonoBehaviour
 {

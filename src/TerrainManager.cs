@@ -66,6 +66,7 @@ public class TerrainManager : MonoSingleton<TerrainManager>
             LoadEntryPoint();
             LoadExitPoint();
             LoadPatternData();
+            Bingo.Messenger.Send(LoaderStatus.Complete);
         }
     }
 

@@ -164,6 +164,10 @@ namespace Bingo {
 			_dict.CopyTo(array, arrayIndex);
 		}
 
+		public int Count {
+			get { return _dict.Count; }
+		}
+
 		/// <summary>
 		/// Gets a value indicating whether this instance is read only.
 		/// </summary>

@@ -1,0 +1,25 @@
+/*
+ * Shows ads through the ad network. IncrementCounter counts the screens left (menu, restart),
+ * AnyAdsReady asks the network, ShowAds calls back once the ad has been watched to the end.
+ */
+using System;
+
+public class AdsController : BehaviourSingleton<AdsController>
+{
+    int counter;
+
+    public void IncrementCounter()
+    {
+        counter++;
+    }
+
+    public bool AnyAdsReady()
+    {
+        return AdNetwork.IsReady();
+    }
+
+    public void ShowAds(Action onDone)
+    {
+        AdNetwork.Show(watched => { if (watched) onDone(); });
+    }
+}

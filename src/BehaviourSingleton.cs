@@ -1,0 +1,21 @@
+/*
+ * Shared instance of a service component, as MonoSingleton: Instance returns the cached one, else
+ * the first active one in the scene, else a new object holding a new one.
+ */
+using UnityEngine;
+
+public class BehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+	static T _instance;
+
+	public static T Instance {
+		get {
+			if (_instance == null) {
+				_instance = FindObjectOfType<T> ();
+				if (_instance == null)
+					_instance = new GameObject (typeof (T).Name).AddComponent<T> ();
+			}
+			return _instance;
+		}
+	}
+}

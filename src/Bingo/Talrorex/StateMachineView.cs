@@ -1,0 +1,7 @@
+/*
+ * View of a state machine.
+ */
+namespace Bingo.Talrorex {
+	public class StateMachineView : StateView {
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Bounds.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center, size;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+    }
+}
