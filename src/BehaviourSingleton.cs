@@ -1,21 +1,6 @@
 /*
- * Shared instance of a service component, as MonoSingleton: Instance returns the cached one, else
- * the first active one in the scene, else a new object holding a new one.
+ * Shared instance of a service component, with the same contract as MonoSingleton.
  */
-using UnityEngine;
-
-public class BehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
+public class BehaviourSingleton<T> : MonoSingleton<T> where T : UnityEngine.MonoBehaviour
 {
-	static T _instance;
-
-	public static T Instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<T> ();
-				if (_instance == null)
-					_instance = new GameObject (typeof (T).Name).AddComponent<T> ();
-			}
-			return _instance;
-		}
-	}
 }
