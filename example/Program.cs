@@ -52,6 +52,10 @@ static class Program
                         else if (target.GetComponent<Toggle>() is Toggle t) t.OnPointerClick(new PointerEventData());
                         else Console.WriteLine(args[1] + " is not a button");
                         break;
+                    case "set":
+                        if (Layout.Find(args[1])?.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(args[2]);
+                        else Console.WriteLine("No slider " + args[1]);
+                        break;
                     case "show":
                         var o = Layout.Find(args[1]) ?? GameObject.Find(args[1]);
                         if (o == null) { Console.WriteLine("No " + args[1]); break; }
@@ -59,7 +63,9 @@ static class Program
                             + (o.GetComponent<Text>() is Text text ? ", text \"" + text.text + "\"" : "")
                             + (o.GetComponent<Graphic>() is Graphic gr ? ", colour " + gr.color : "")
                             + (o.GetComponent<CanvasGroup>() is CanvasGroup g ? ", alpha " + g.alpha.ToString("F2") : "")
-                            + string.Concat(o.GetComponentsInChildren<AudioSource>().Select(a => ", " + a.clip?.name + (a.isPlaying ? " playing" : " stopped"))));
+                            + (o.GetComponent<Slider>() is Slider s ? ", value " + s.value.ToString("F2") : "")
+                            + (o.GetComponent<Toggle>() is Toggle tg ? ", on " + tg.isOn : "")
+                            + string.Concat(o.GetComponentsInChildren<AudioSource>().Select(a => ", " + a.clip?.name + (a.isPlaying ? " playing" : " stopped") + " at volume " + a.volume.ToString("F2"))));
                         break;
                     case "quit":
                         return;

@@ -84,6 +84,7 @@ public class DataController : MonoSingleton<DataController>
         if (!loaded_3)
         { 
             this._donateData = new DonateData();
+            this._donateData.name = "Donate";
             this._donateData.d1 = 1;
             this._donateData.d2 = 1;
             this._donateData.d3 = 1;

@@ -166,13 +166,13 @@ public class GameManager : MonoSingleton<GameManager>
             dataController.donateData.d1 = 0;
             dataController.Save();
         }
-        else if (productID.Contains("sss_iap1") && dataController.donateData.d2 == 1)
+        else if (productID.Contains("sss_iap2") && dataController.donateData.d2 == 1)
         {
             donateIndex++;
             dataController.donateData.d2 = 0;
             dataController.Save();
         }
-        else if (productID.Contains("sss_iap1") && dataController.donateData.d3 == 1)
+        else if (productID.Contains("sss_iap3") && dataController.donateData.d3 == 1)
         {
             donateIndex++;
             dataController.donateData.d3 = 0;

@@ -209,7 +209,7 @@ public class GameOverStateView : StateView {
 
         if ((!buyOrbsButton.interactable && !watchAdsButton.interactable) || (StateMachineController.current as InGameStateMachineController).inGameStateController.continueCounter > 0) {
             blur.BlurIn (0.3f) 
-                .OnComplete (() => { blur.freeze = true; SetCameraActive (false); ShowGameOverPanel (true); });
+                .OnComplete (() => { blur.freeze = true; SetCameraActive (false); Messenger.Send (GameEventTags.SHOWGAMEOVERPANEL); });
 
             return;
         }
@@ -307,7 +307,7 @@ public class GameOverStateView : StateView {
     public void EndRun () {
         StopCoroutine ("IStartTimer");
         timerSFX.Stop ();
-        continuePanel.DOFade (0, 0.5f).OnComplete (() => ShowGameOverPanel (true));
+        continuePanel.DOFade (0, 0.5f).OnComplete (() => Messenger.Send (GameEventTags.SHOWGAMEOVERPANEL));
     }
 
     void StartTimer () {

@@ -535,7 +535,7 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 	{
 		recordingBestRunFilm = bestRunFilm;
 		replayBestRunShipController.shipChildTransform.gameObject.SetActive(false);
-		replayBestRunShipController.shipChildTransform.gameObject.SetActive(false);
+		replayLastRunShipController.shipChildTransform.gameObject.SetActive(false);
 		playbackLastRunFilm = null;
 		playbackBestRunFilm = null;
 		recordingLastRunFilm = null;

@@ -202,6 +202,7 @@ public class InGameStateView : StateView
         totalOrb = 0f;
         multiplier = 1;
         additionalScore = 0f;
+        enemyScore = 0f;
         showGhostShipOnce = false;
         isOrbUIshown = false;
 

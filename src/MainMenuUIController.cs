@@ -77,6 +77,11 @@ public class MainMenuUIController : EMonoBehaviour
         // Aboard acts on the ship the selection element shows at that moment, and buys it first if
         // its isFinished flag is 1.
         view.shipSelectionElement.buttonAboard.onClick.AddListener(() => { SelectShip(); });
+        view.SetClaimRewardCallback(() => ClaimReward(view.rewardElement.claimIndex));
+
+        List<LeaderBoardData> board = leaderBoardManager.GetLeaderBoardList;
+        for (int i = 0; i < board.Count; i++)
+            view.SetLeaderboardElement(MainMenuUIView.LeaderboardType.Global, i, board[i].name, Mathf.RoundToInt(board[i].scoreDistance), null).gameObject.SetActive(true);
 
         InitializeProfile();
         InitializeQuestInfo();
@@ -269,6 +274,7 @@ public class MainMenuUIController : EMonoBehaviour
     {
         InitializeDailyReward();
         missionManager.ResetMissions();
+        missionManager.GetDailyMissions().Clear();
         missionManager.SetDailyMission();
         InitializeCurrentMissions();
     }
@@ -286,7 +292,7 @@ public class MainMenuUIController : EMonoBehaviour
             // The claim flag is saved before the orbs are added.
             DataHandler.Save(data);
 
-            dataController.playerData.orbCollected += dailyRewardManager.Reward(index);
+            if (index < 4) dataController.playerData.orbCollected += dailyRewardManager.Reward(index);
             DataHandler.Save(dataController.playerData);
 
             dailyRewardManager.VerifyDailyReward();

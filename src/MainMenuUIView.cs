@@ -433,6 +433,9 @@ public class MainMenuUIView : EMonoBehaviour
     rewardsCloseButton.onClick.RemoveAllListeners();
     buttons["LBGlobal"].onClick.RemoveAllListeners();
     buttons["LBFriends"].onClick.RemoveAllListeners();
+    donateButton01.onClick.RemoveAllListeners();
+    donateButton02.onClick.RemoveAllListeners();
+    donateButton03.onClick.RemoveAllListeners();
   }
 
   void Start()
@@ -641,6 +644,7 @@ public class MainMenuUIView : EMonoBehaviour
       settingsBgmSlider.normalizedValue = SettingsController.BGMVolume;
       settingsSfxSlider.normalizedValue = SettingsController.SFXVolume;
       settingsEnableRecordingToggle.isOn = SettingsController.EnableRecording;
+      (SettingsController.CurrentControlMethod == SettingsController.ControlMethod.Tap ? settingsTapControlToggle : settingsTiltControlToggle).isOn = true;
       settingsControlToggleGroup.NotifyToggleOn((SettingsController.CurrentControlMethod == SettingsController.ControlMethod.Tap ? settingsTapControlToggle : settingsTiltControlToggle));
 
       settingsGroup.alpha = 0f;
@@ -1432,6 +1436,11 @@ public class MainMenuUIView : EMonoBehaviour
 
   public void Donate(string id)
   {
+    Store.Purchase(id, paid =>
+    {
+      Debug.Log(id + (paid ? " paid" : " not paid"));
+      if (paid) MonoSingleton<GameManager>.Instance.UnlockedBGM(id);
+    });
   }
 
 #endregion

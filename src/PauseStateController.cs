@@ -54,6 +54,7 @@ public class PauseStateController : StateController<PauseStateModel, PauseStateV
             case "ButtonRestart":
                 Debug.Log("Restart");
                 QuestManager.Instance.StopCurrentQuest();
+                Messenger.Send(RecordEvent.PAUSERECORD);
 
                 (Bingo.Talrorex.StateMachineController.root as GameStateMachineController).Fade(1, Color.white, 0.5f, Restart);
                 break;
@@ -63,6 +64,7 @@ public class PauseStateController : StateController<PauseStateModel, PauseStateV
 
                 Messenger.Send(GameEventTags.MAINMENU);
                 Messenger.Send(RecordEvent.PAUSERECORD);
+                (Bingo.Talrorex.StateMachineController.current as InGameStateMachineController).IsPaused = false;
                 Time.timeScale = 1;
                 (Bingo.Talrorex.StateMachineController.root as GameStateMachineController).Fade(1, Color.black, 0.5f, ()=>{
                     (Bingo.Talrorex.StateMachineController.root as GameStateMachineController).HideMovieLine(0.5f);
@@ -96,9 +98,10 @@ public class PauseStateController : StateController<PauseStateModel, PauseStateV
     private void Restart()
     {
         (Bingo.Talrorex.StateMachineController.current as InGameStateMachineController).IsPaused = false;
+        (Bingo.Talrorex.StateMachineController.current as InGameStateMachineController).IsGameOver = true;
+        (Bingo.Talrorex.StateMachineController.root as GameStateMachineController).Fade(0, Color.white, 0.5f, null);
         Bingo.Talrorex.StateMachineController.current.Pop();
         Time.timeScale = 1;
-        (Bingo.Talrorex.StateMachineController.current as GameStateMachineController).Fade(0, Color.white, 0.5f, null);
     }
     #endregion
 }

@@ -72,6 +72,7 @@ public class ProjectileController : Bingo.Controller<SonicSurge, ProjectileModel
                 model.projectileList.Add(projectile);
                 
                 projectile = model.projectileList[0];
+                projectile.damage = shipData.damage;
                 projectile.gameObject.SetActive(true);
                 gunPos.x = -1;
                 projectile.FireGun(gunPos, shipTransform, transform);
@@ -91,6 +92,7 @@ public class ProjectileController : Bingo.Controller<SonicSurge, ProjectileModel
                 model.laserList.Add(projectile);
                 
                 projectile = model.laserList[0];
+                projectile.damage = shipData.damage;
                 projectile.gameObject.SetActive(true);
                 gunPos.x = -1;
                 projectile.FireGun(gunPos, shipTransform, transform);

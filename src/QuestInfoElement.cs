@@ -56,7 +56,7 @@ public class QuestInfoElement : MonoBehaviour
         string nextLineDirection = string.Empty;
         int questLeft = 0;
         int currentQuestIndex = CurrentQuestIndex(data);
-        MonoSingleton<QuestManager>.Instance.questID = data[currentQuestIndex].id;
+        if (questIndex < 0) MonoSingleton<QuestManager>.Instance.questID = data[currentQuestIndex].id;
         selectedIndex = currentIndex;
         Debug.Log("Has reward to claimed " + HasRewardNotClaimed(data));
         if (btnReward != null) btnReward.gameObject.SetActive(HasRewardNotClaimed(data));

@@ -13,6 +13,16 @@ public class RewardElement : MonoBehaviour {
     UnityEngine.Events.UnityAction OnClaimReward;
 
     string[] lblReward = { "50 ORBS" , "250 ORBS" , "500 ORBS", "1000 ORBS", "MAGNET", "BOOST", "HOMING" };
+    public int claimIndex;
+
+    void Start()
+    {
+        for (int i = 0; i < MAXREWARD; i++)
+        {
+            int day = i;
+            dailyReward[i].GetComponent<Button>().onClick.AddListener(() => { claimIndex = day; if (OnClaimReward != null) OnClaimReward(); });
+        }
+    }
 
     public void SetDailyReward(int index)
     {

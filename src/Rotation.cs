@@ -29,7 +29,7 @@ public class Rotation : MonoBehaviour
 			acc = Input.acceleration;
 			xTilt = - acc.x;
 			yTilt = 0;
-			targetRot = Quaternion.Euler (originalRot.x + yTilt * sensitivity, originalRot.y + xTilt * sensitivity, originalRot.z);
+			targetRot = Quaternion.Euler (originalRot.eulerAngles.x + yTilt * sensitivity, originalRot.eulerAngles.y + xTilt * sensitivity, originalRot.eulerAngles.z);
 			trans.rotation = Quaternion.Slerp (originalRot, targetRot, smoothSpeed);
 			previousRot = targetRot;
 		}

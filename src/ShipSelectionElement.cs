@@ -68,6 +68,7 @@ public class ShipSelectionElement : MonoBehaviour {
 		imgHandling.fillAmount = data.handling / 1000;
 		imgPower.fillAmount = data.power / 10;
 		imgAcceleration.fillAmount = data.damage / 100;
+		textShipName.text = data.name;
 
 		currentIndex = MonoSingleton<DataController>.Instance.playerData.shipIndex;
 

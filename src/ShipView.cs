@@ -227,7 +227,7 @@ public class ShipView : View<SonicSurge>
 
     public void Reset()
     {
-        turnTime = turnDirection = currentTurn = boostTime = invincibleTime = magnetTime = clampRotation
+        turnTime = turnDirection = currentTurn = boostTime = invincibleTime = magnetTime = clampRotation = nearMissCount
         = 0;
         enableControl = false;
 

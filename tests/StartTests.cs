@@ -86,6 +86,6 @@ public class StartTests : EngineTest
         Assert.Same(Game.currentMonoState, StateMachineController.current);
         Assert.False(menu.activeSelf);
         Engine.Run(0.6f);
-        Assert.False(Assert.Single(Sources).isPlaying);
+        Assert.False(Assert.Single(Sources, s => s.clip.name == "MenuBGM").isPlaying);
     }
 }

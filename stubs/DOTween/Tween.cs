@@ -123,7 +123,7 @@ namespace DG.Tweening
             {
                 var (at, t, cb) = items[i];
                 if (pos < at) break;
-                if (t != null) { t.quiet = quiet; t.Goto(pos - at); }
+                if (t != null) { t.quiet = quiet; t.Goto(pos >= duration && t.loops >= 0 ? t.Full : pos - at); } // the end completes every tween in it
                 else if (fired.Add(i) && !quiet) DOTween.Call(cb);
             }
         }

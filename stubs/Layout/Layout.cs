@@ -64,10 +64,11 @@ namespace UnityEngine
         static GameObject Build(string line, GameObject parent, GameObject holder, List<GameObject> off)
         {
             var parts = line.Split(':');
-            var head = parts[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var quoted = parts[0][0] == '"' ? parts[0].Substring(1, parts[0].IndexOf('"', 1) - 1) : null;   // "A name with spaces"
+            var head = (quoted == null ? parts[0] : "_" + parts[0].Substring(quoted.Length + 2)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
             var comps = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(TypeOf).ToArray() : new Type[0];
             bool prefab = head[0][0] == '@';
-            var go = new GameObject(prefab ? head[0].Substring(head[0].LastIndexOf('/') + 1) : head[0]);
+            var go = new GameObject(prefab ? head[0].Substring(head[0].LastIndexOf('/') + 1).TrimStart('@') : quoted ?? head[0]);
             if (prefab) prefabs[head[0].Substring(1)] = go;
             if (parent == null && !prefab) { go.SetActive(false); roots.Add(go); }
             else go.transform.SetParent((prefab ? holder : parent).transform, false);
@@ -122,7 +123,7 @@ namespace UnityEngine
         }
 
         // Numbers, bools, strings, enums, vectors and colours ("x y z"), lists ("a, b"), references by path: "/Root/a/b"
-        // from a scene root, "a/b" or "../a" from the object, "@path" a prefab.
+        // from a scene root, "a/b" or "../a" from the object, "@path" a prefab; other assets by resource path.
         static object Parse(Type type, string s, GameObject at)
         {
             if (type == typeof(string)) return s.Trim('"');
@@ -142,6 +143,7 @@ namespace UnityEngine
             if (type.IsEnum) return Enum.Parse(type, s);
             if (type.IsPrimitive) return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
             if (type == typeof(Quaternion)) return Quaternion.Euler((Vector3)Parse(typeof(Vector3), s, at));
+            if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(s, type);   // an asset (Sprite, ...) by its resource path
             var nums = s.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => (object)float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
             return Activator.CreateInstance(type, nums);
         }

@@ -49,6 +49,7 @@ namespace UnityEngine
                     if (invokes.Remove(i) && !i.mb.destroyed) Call(i.mb, i.method);
                 FrameTick?.Invoke();
                 Broadcast("LateUpdate");
+                Broadcast("OnGUI");
                 Resume(c => c.wait is WaitForEndOfFrame);
                 foreach (var d in doomed.Where(d => Time.now >= d.at - 1e-6).ToArray())
                     if (doomed.Remove(d)) DestroyNow(d.obj);

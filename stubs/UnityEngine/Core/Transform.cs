@@ -73,6 +73,7 @@ namespace UnityEngine
         public Transform Find(string n)
         {
             var t = this;
+            if (n.Length == 0) return t;   // as Unity: an empty path is the transform itself
             foreach (var part in n.Split('/'))
                 if ((t = t.children.Find(c => c.name == part)) == null) return null;
             return t;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's renderers, materials, lights, RenderSettings, TextMesh, AnimationCurve, GL, Gizmos and GUILayout: data only.
+// Stand-in for Unity's renderers, materials, lights, RenderSettings, TextMesh, AnimationCurve, GL, Gizmos and GUILayout: data only (GUILayout takes clicks fed by the host).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -79,10 +79,22 @@ namespace UnityEngine
 
     public static class GUILayout
     {
+        // The host's feed (not Unity's API): buttons clicked and where the slider is dragged at the next GUI pass.
+        static readonly HashSet<string> clicks = new HashSet<string>();
+        static float? drag;
+        static GUILayout() { Engine.Resetting += () => { clicks.Clear(); drag = null; }; }
+        public static void Click(string label) => clicks.Add(label);
+        public static void Drag(float value) => drag = value;
+
         public static void Label(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) => clicks.Remove(text);
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => value;
+        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
+        {
+            value = drag ?? value;
+            drag = null;
+            return value;
+        }
     }
 }

@@ -113,7 +113,7 @@ namespace UnityEngine
                     Rigidbody ra = owners[i], rb = owners[j];
                     // Each pair once; static pairs and colliders of one body never meet.
                     // A collision needs a non-kinematic body, a trigger any body.
-                    if ((rb != null && j <= i) || ra == rb || !Touch(a.c, a.e, a.r, b.c, b.e, b.r)) continue;
+                    if ((rb != null && j <= i) || ra == rb || Ignored(a.gameObject.layer, b.gameObject.layer) || !Touch(a.c, a.e, a.r, b.c, b.e, b.r)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
                     now.Add((a, b));
@@ -130,6 +130,10 @@ namespace UnityEngine
                 }
             touching = now;
         }
+
+        // The project's layer collision matrix (Unity's Physics settings): layer pairs that never touch. The ship's
+        // shots (Projectile) leave from inside the ship (Player) and pass through one another.
+        static bool Ignored(int a, int b) => a == 19 && (b == 12 || b == 19) || b == 19 && a == 12;
 
         // To the collider's object, and to its rigidbody's object when that is another one.
         static void Send(Collider col, string message, object arg)
@@ -174,7 +178,7 @@ namespace UnityEngine
     {
         // Unity's built-in layers, "Player" (12) that the code names, and the numbers the code tests, named by their use.
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "Floor", "Obstacle", "",
-            "Player", "Orb", "Boost", "Powerup", "Ramp", "FloatingFloor", "", "", "Enemy", "ExitPoint", "ExitTrigger", "PatternChange" };
+            "Player", "Orb", "Boost", "Powerup", "Ramp", "FloatingFloor", "", "Projectile", "Enemy", "ExitPoint", "ExitTrigger", "PatternChange" };
         public int value;
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };

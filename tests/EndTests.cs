@@ -1,0 +1,269 @@
+// R10-R13 and M3's way back: pause, crash and continue, results, restart, back to the menu, ghosts.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Bingo.Talrorex;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class EndTests : EngineTest
+{
+    public EndTests()
+    {
+        UnityEngine.Random.InitState(5);
+        Layout.Load();
+        Engine.Step();
+    }
+
+    static GameStateMachineController Game => (GameStateMachineController)StateMachineController.root;
+    static InGameStateMachineController Run => (InGameStateMachineController)StateMachineController.current;
+    static Transform Ship => Layout.Find("World/Ship").transform;
+    static DataController Data => MonoSingleton<DataController>.Instance;
+    static Text Label(string path) => Layout.Find(path).GetComponent<Text>();
+    static Button Button(string path) => Layout.Find(path).GetComponent<Button>();
+    static float Alpha(string path) => Layout.Find(path).GetComponent<CanvasGroup>().alpha;
+    static GameObject Results => Layout.Find("GameOverPanel_v2/ImageBoxPanel");
+    static void Click(string path) => Button(path).OnPointerClick(new PointerEventData());
+
+    static void Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0f; !done(); t += Engine.FrameTime)
+        {
+            Assert.True(t < seconds, "timed out");
+            Engine.Step();
+        }
+    }
+
+    // From the menu (or a restart) until the intro is over and the ship is under control.
+    static InGameStateMachineController Play(bool fromMenu = true)
+    {
+        if (fromMenu) Click("Play");
+        Engine.Run(1.2f);
+        var run = Run;
+        Until(() => run.shipController.IsControlEnabled(), 12f);
+        return run;
+    }
+
+    // A box of the first sector's pattern put in the ship's path: the ship hits it.
+    static void Crash()
+    {
+        var box = Object.Instantiate(Resources.Load<GameObject>("WorldEditor/Patterns2/Sector1/p1_1").transform.Find("Tilting/Box").gameObject);
+        box.transform.position = new Vector3(Ship.position.x, 100f, Ship.position.z + 300f);
+        Until(() => Run.currentMonoState is GameOverStateController, 1f);
+    }
+
+    static void CrashToContinue()
+    {
+        Crash();
+        Until(() => Label("ContinuePanel/TextTime").text == "4", 8f);
+    }
+
+    static void EndRun(Action beforeResults = null)
+    {
+        CrashToContinue();
+        beforeResults?.Invoke();
+        Click("ContinuePanel/ButtonEndRun");
+        Until(() => Results.activeSelf, 1f);
+        Engine.Run(6f);
+    }
+
+    static void Swipe(float dx)
+    {
+        var at = new Vector2(Screen.width / 2, Screen.height / 2);
+        for (int i = 0; i < 6; i++)
+        {
+            Input.QueueTouches(new Touch { position = at + new Vector2(dx * i / 5f, 0f), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+            Engine.Step();
+        }
+        Input.QueueTouches(new Touch { position = at + new Vector2(dx, 0f), phase = TouchPhase.Ended });
+        Engine.Step();
+    }
+
+    static Dictionary<string, object> Saved(string record) => (Dictionary<string, object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString(record));
+
+    [Fact]
+    public void PauseShowsAQuoteCountsThreeTwoOneAndResumesOrQuitsToTheMenu()
+    {
+        var run = Play();
+        Click("ButtonPause");
+        Engine.Run(0.5f);
+        Assert.IsType<PauseStateController>(run.currentMonoState);
+        Assert.Equal(0f, Time.timeScale);
+        var quotes = Resources.Load<TextAsset>("Data/PauseQuotesData").text.ToUpper().Split('\n');
+        Assert.Contains(Label("TextRandomQuotes").text, quotes);
+        Assert.Equal(1f, Alpha("PauseState"));
+        float z = Ship.position.z;
+        Engine.Run(1f);
+        Assert.Equal(z, Ship.position.z);
+
+        Click("PausePanel/ButtonResume");
+        var counted = new List<string>();
+        var count = Label("TextCountDown");
+        Until(() =>
+        {
+            if (count.rectTransform.localScale.x > 0.9f && count.text != "" && counted.LastOrDefault() != count.text) counted.Add(count.text);
+            return run.currentMonoState is InGameStateController;
+        }, 5f);
+        Assert.Equal(new[] { "3", "2", "1" }, counted);
+        Assert.Equal(1f, Time.timeScale);
+        Engine.Run(0.5f);
+        Assert.Equal(Vector3.zero, count.rectTransform.localScale);
+        Assert.True(Ship.position.z > z + 200f);
+
+        Click("ButtonPause");
+        Engine.Run(0.5f);
+        Click("PausePanel/ButtonMain");
+        Engine.Run(2f);
+        Assert.IsType<MainMenuStateMachineController>(Game.currentMonoState);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void RestartFromPauseStartsANewRunThatCountsItsDistanceAndSteers()
+    {
+        var run = Play();
+        Engine.Run(3f);
+        Click("ButtonPause");
+        Engine.Run(0.5f);
+        Click("PausePanel/ButtonRestart");
+        Engine.Run(1.5f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Ship.position.z < 2000f);
+        Play(false);
+        Assert.InRange(run.GetShipDistance(), 0f, 1500f);
+        Engine.Run(1f);
+        Assert.InRange(run.GetShipDistance(), 500f, 3000f);
+        Swipe(-300f);
+        Engine.Run(0.5f);
+        Assert.True(Ship.position.x < -10f);
+    }
+
+    [Fact]
+    public void ACrashOffersAContinueThatOrbsPayAndTheRunGoesOnOnceARun()
+    {
+        var run = Play();
+        Data.playerData.orbCollected = 600;
+        CrashToContinue();
+        Assert.Equal("4", Label("ContinuePanel/TextTime").text);
+        Assert.True(Button("ContinuePanel/ButtonOrbs").interactable);
+        Assert.True(Button("ContinuePanel/ButtonAds").interactable);
+        Assert.False(Layout.Find("ContinuePanel/ButtonFree").activeSelf);
+        Click("ContinuePanel/ButtonOrbs");
+        Assert.Equal(100f, Data.playerData.orbCollected);
+        Until(() => run.currentMonoState is InGameStateController, 1f);
+        Until(() => run.shipController.IsControlEnabled(), 5f);
+        float z = Ship.position.z;
+        Engine.Run(1f);
+        Assert.True(Ship.position.z > z + 500f);
+
+        Engine.Run(5f);
+        Crash();
+        Until(() => Results.activeSelf, 8f);
+        Assert.Equal(0f, Alpha("GameOverState/ContinuePanel"));
+    }
+
+    [Fact]
+    public void WithoutOrbsAnAdPaysTheContinue()
+    {
+        var run = Play();
+        CrashToContinue();
+        Assert.False(Button("ContinuePanel/ButtonOrbs").interactable);
+        Click("ContinuePanel/ButtonAds");
+        Assert.Equal(1f, Time.timeScale);
+        Until(() => run.shipController.IsControlEnabled(), 5f);
+        Assert.IsType<InGameStateController>(run.currentMonoState);
+    }
+
+    [Fact]
+    public void TheEndOfARunShowsTheResultsSavesTheBestsAndProgressesTheMissions()
+    {
+        var missions = MonoSingleton<MissionManager>.Instance.GetDailyMissions()
+            .Where(m => m.type == MissionType.Distance || m.type == MissionType.Sector || m.type == MissionType.Multiplier).ToArray();
+        Assert.NotEmpty(missions);
+        float[] progress = null;
+        Play();
+        Engine.Run(2f);
+        EndRun(() => progress = missions.Select(m => m.data.progress).ToArray());
+        var level = Data.levelData;
+        Assert.True(level.distance > 1000f);
+        Assert.Equal(string.Format("{0:n0}m", Mathf.RoundToInt(level.distance)), Label("Distance/TextDistanceScore").text);
+        Assert.Equal(level.distance, level.distanceBestScore);
+        Assert.Equal(Vector3.one, Layout.Find("ImageScoreBest").transform.localScale);
+        Assert.Equal(Ship.position.z, Data.playerData.shipBestDistance);
+        for (int i = 0; i < missions.Length; i++) Assert.True(missions[i].data.progress > progress[i], missions[i].type + " " + progress[i] + " " + missions[i].data.progress + " " + missions[i].data.isFinished + " " + GameManager.mulitplier);
+
+        Click("ImageBoxPanel/ButtonMain");
+        Assert.Equal((double)level.distanceBestScore, Convert.ToDouble(Saved("Level")["distanceBestScore"]));
+        Engine.Run(2f);
+        Assert.IsType<MainMenuStateMachineController>(Game.currentMonoState);
+        Assert.False(Layout.Find("InGameStateMachine").activeSelf);
+    }
+
+    [Fact]
+    public void RestartFromTheResultsStartsANewRunFromNought()
+    {
+        var run = Play();
+        EndRun();
+        Click("ImageBoxPanel/ButtonRestart");
+        Engine.Run(1.5f);
+        Assert.IsType<InGameStateController>(run.currentMonoState);
+        Assert.False(Results.activeSelf);
+        Play(false);
+        Assert.InRange(run.GetShipDistance(), 0f, 1500f);
+    }
+
+    [Fact]
+    public void TheBestRunIsFilmedWithItsSeedAndItsGhostFliesInTheNextRuns()
+    {
+        PlayerPrefs.SetString("WorldSeed", "12345");
+        Play();
+        Engine.Run(2f);
+        EndRun();
+        string film = File.ReadAllText(Path.Combine(Application.persistentDataPath, "Film.txt"));
+        Assert.EndsWith(12345UL.ToString("X16"), film);
+        Assert.StartsWith("[[", film);
+
+        Click("ImageBoxPanel/ButtonRestart");
+        Play(false);
+        var last = Layout.Find("LastRunShip/Model").transform;
+        var best = Layout.Find("BestShip/Model").transform;
+        Assert.True(last.gameObject.activeSelf && best.gameObject.activeSelf);
+        float z = best.position.z;
+        Engine.Run(1f);
+        Assert.True(best.position.z > z + 500f && last.position.z > z);
+
+        Engine.Reset();
+        Layout.Load();
+        Engine.Step();
+        Play();
+        best = Layout.Find("BestShip/Model").transform;
+        Assert.True(best.gameObject.activeSelf);
+        Assert.False(Layout.Find("LastRunShip/Model").activeSelf);
+        z = best.position.z;
+        Engine.Run(1f);
+        Assert.True(best.position.z > z + 500f);
+    }
+    [Fact]
+    public void Dbg()
+    {
+        Play();
+        Engine.Run(2f);
+        EndRun();
+        Click("ImageBoxPanel/ButtonMain");
+        Engine.Run(2f);
+        var run = Play();
+        var best = Layout.Find("BestShip/Model").transform;
+        Engine.Run(1f);
+        Console.WriteLine($"run2 best {best.gameObject.activeSelf} {best.position.z} ship {Ship.position.z} rec {run.replayLastRunRecorder.IsRecording}");
+        Click("ButtonPause");
+        Engine.Run(0.5f);
+        Click("PausePanel/ButtonMain");
+        Engine.Run(2f);
+        Play();
+        for (int i = 0; i < 4; i++) { Engine.Run(0.5f); Console.WriteLine($"run3 best {best.gameObject.activeSelf} {best.position.z} ship {Ship.position.z} rec {run.replayLastRunRecorder.IsRecording} p {run.IsPaused}"); }
+    }
+}
