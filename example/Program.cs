@@ -48,6 +48,7 @@ static class Program
                     case "click":
                         var target = Layout.Find(args[1]);
                         if (target == null || !target.activeInHierarchy) Console.WriteLine("No active " + args[1]);
+                        else if (Unclickable(target.transform)) Console.WriteLine(args[1] + " takes no clicks now (its CanvasGroup blocks no raycasts)");
                         else if (target.GetComponent<Button>() is Button b) b.OnPointerClick(new PointerEventData());
                         else if (target.GetComponent<Toggle>() is Toggle t) t.OnPointerClick(new PointerEventData());
                         else Console.WriteLine(args[1] + " is not a button");
@@ -80,6 +81,9 @@ static class Program
             }
         }
     }
+
+    // As Unity's raycaster: no click reaches a button under a CanvasGroup that blocks no raycasts.
+    static bool Unclickable(Transform t) => t != null && (t.GetComponent<CanvasGroup>() is CanvasGroup g && !g.blocksRaycasts || Unclickable(t.parent));
 
     // A finger (and the mouse button) down at a point, moved by a distance over a few frames, then lifted.
     static void Touch(Vector2 at, Vector2 move)

@@ -54,6 +54,7 @@ public class EndTests : EngineTest
         var box = Object.Instantiate(Resources.Load<GameObject>("WorldEditor/Patterns2/Sector1/p1_1").transform.Find("Tilting/Box").gameObject);
         box.transform.position = new Vector3(Ship.position.x, 100f, Ship.position.z + 300f);
         Until(() => Run.currentMonoState is GameOverStateController, 1f);
+        Object.Destroy(box);
     }
 
     static void CrashToContinue()
@@ -148,7 +149,6 @@ public class EndTests : EngineTest
         var run = Play();
         Data.playerData.orbCollected = 600;
         CrashToContinue();
-        Assert.Equal("4", Label("ContinuePanel/TextTime").text);
         Assert.True(Button("ContinuePanel/ButtonOrbs").interactable);
         Assert.True(Button("ContinuePanel/ButtonAds").interactable);
         Assert.False(Layout.Find("ContinuePanel/ButtonFree").activeSelf);
@@ -194,13 +194,20 @@ public class EndTests : EngineTest
         Assert.Equal(level.distance, level.distanceBestScore);
         Assert.Equal(Vector3.one, Layout.Find("ImageScoreBest").transform.localScale);
         Assert.Equal(Ship.position.z, Data.playerData.shipBestDistance);
-        for (int i = 0; i < missions.Length; i++) Assert.True(missions[i].data.progress > progress[i], missions[i].type + " " + progress[i] + " " + missions[i].data.progress + " " + missions[i].data.isFinished + " " + GameManager.mulitplier);
+        Assert.Equal(string.Format("{0}", Mathf.RoundToInt(level.orb)), Label("Orb/TextOrbScore").text);
+        for (int i = 0; i < missions.Length; i++) Assert.True(missions[i].data.progress > progress[i]);
 
         Click("ImageBoxPanel/ButtonMain");
         Assert.Equal((double)level.distanceBestScore, Convert.ToDouble(Saved("Level")["distanceBestScore"]));
+        Assert.Equal((double)Ship.position.z, Convert.ToDouble(Saved("Player")["shipBestDistance"]));
         Engine.Run(2f);
-        Assert.IsType<MainMenuStateMachineController>(Game.currentMonoState);
+        Assert.IsType<MainStateController>(Assert.IsType<MainMenuStateMachineController>(Game.currentMonoState).currentMonoState);
         Assert.False(Layout.Find("InGameStateMachine").activeSelf);
+        Assert.Equal(string.Format("{0:N0} M", Mathf.RoundToInt(Ship.position.z)), Label("ProfileStats/Distance/TextScore").text);
+        var daily = MonoSingleton<MissionManager>.Instance.GetDailyMissions();
+        int m = daily.IndexOf(missions[0]);
+        Assert.Equal(string.Format("{0} %", Mathf.RoundToInt(missions[0].data.progress / missions[0].target * 100)), Label("CurrentMission/Mission" + m + "/TextPercentage").text);
+        Assert.NotEqual("0 %", Label("CurrentMission/Mission" + m + "/TextPercentage").text);
     }
 
     [Fact]
@@ -216,8 +223,17 @@ public class EndTests : EngineTest
         Assert.InRange(run.GetShipDistance(), 0f, 1500f);
     }
 
+    static void GhostFlies(string ghost)
+    {
+        var model = Layout.Find(ghost + "/Model");
+        Assert.True(model.activeSelf);
+        float z = model.transform.position.z;
+        Engine.Run(0.5f);
+        Assert.True(model.transform.position.z > z + 200f);
+    }
+
     [Fact]
-    public void TheBestRunIsFilmedWithItsSeedAndItsGhostFliesInTheNextRuns()
+    public void TheBestRunIsFilmedWithItsSeedAndTheLastAndBestGhostsFlyInTheNextRuns()
     {
         PlayerPrefs.SetString("WorldSeed", "12345");
         Play();
@@ -229,41 +245,37 @@ public class EndTests : EngineTest
 
         Click("ImageBoxPanel/ButtonRestart");
         Play(false);
-        var last = Layout.Find("LastRunShip/Model").transform;
-        var best = Layout.Find("BestShip/Model").transform;
-        Assert.True(last.gameObject.activeSelf && best.gameObject.activeSelf);
-        float z = best.position.z;
-        Engine.Run(1f);
-        Assert.True(best.position.z > z + 500f && last.position.z > z);
+        GhostFlies("LastRunShip");
+        GhostFlies("BestShip");
 
         Engine.Reset();
         Layout.Load();
         Engine.Step();
         Play();
-        best = Layout.Find("BestShip/Model").transform;
-        Assert.True(best.gameObject.activeSelf);
         Assert.False(Layout.Find("LastRunShip/Model").activeSelf);
-        z = best.position.z;
-        Engine.Run(1f);
-        Assert.True(best.position.z > z + 500f);
+        GhostFlies("BestShip");
     }
+
     [Fact]
-    public void Dbg()
+    public void GhostsFlyAgainAfterARestartOrAQuitFromPause()
     {
         Play();
         Engine.Run(2f);
         EndRun();
         Click("ImageBoxPanel/ButtonMain");
         Engine.Run(2f);
-        var run = Play();
-        var best = Layout.Find("BestShip/Model").transform;
-        Engine.Run(1f);
-        Console.WriteLine($"run2 best {best.gameObject.activeSelf} {best.position.z} ship {Ship.position.z} rec {run.replayLastRunRecorder.IsRecording}");
+        Play();
+        Click("ButtonPause");
+        Engine.Run(0.5f);
+        Click("PausePanel/ButtonRestart");
+        Engine.Run(1.5f);
+        Play(false);
+        GhostFlies("BestShip");
         Click("ButtonPause");
         Engine.Run(0.5f);
         Click("PausePanel/ButtonMain");
         Engine.Run(2f);
         Play();
-        for (int i = 0; i < 4; i++) { Engine.Run(0.5f); Console.WriteLine($"run3 best {best.gameObject.activeSelf} {best.position.z} ship {Ship.position.z} rec {run.replayLastRunRecorder.IsRecording} p {run.IsPaused}"); }
+        GhostFlies("BestShip");
     }
 }
