@@ -10,43 +10,14 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class EndTests : EngineTest
+public class EndTests : GameTest
 {
-    public EndTests()
-    {
-        UnityEngine.Random.InitState(5);
-        Layout.Load();
-        Engine.Step();
-    }
-
     static GameStateMachineController Game => (GameStateMachineController)StateMachineController.root;
     static InGameStateMachineController Run => (InGameStateMachineController)StateMachineController.current;
-    static Transform Ship => Layout.Find("World/Ship").transform;
     static DataController Data => MonoSingleton<DataController>.Instance;
-    static Text Label(string path) => Layout.Find(path).GetComponent<Text>();
     static Button Button(string path) => Layout.Find(path).GetComponent<Button>();
     static float Alpha(string path) => Layout.Find(path).GetComponent<CanvasGroup>().alpha;
     static GameObject Results => Layout.Find("GameOverPanel_v2/ImageBoxPanel");
-    static void Click(string path) => Button(path).OnPointerClick(new PointerEventData());
-
-    static void Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0f; !done(); t += Engine.FrameTime)
-        {
-            Assert.True(t < seconds, "timed out");
-            Engine.Step();
-        }
-    }
-
-    // From the menu (or a restart) until the intro is over and the ship is under control.
-    static InGameStateMachineController Play(bool fromMenu = true)
-    {
-        if (fromMenu) Click("Play");
-        Engine.Run(1.2f);
-        var run = Run;
-        Until(() => run.shipController.IsControlEnabled(), 12f);
-        return run;
-    }
 
     // A box of the first sector's pattern put in the ship's path: the ship hits it.
     static void Crash()
@@ -70,18 +41,6 @@ public class EndTests : EngineTest
         Click("ContinuePanel/ButtonEndRun");
         Until(() => Results.activeSelf, 1f);
         Engine.Run(6f);
-    }
-
-    static void Swipe(float dx)
-    {
-        var at = new Vector2(Screen.width / 2, Screen.height / 2);
-        for (int i = 0; i < 6; i++)
-        {
-            Input.QueueTouches(new Touch { position = at + new Vector2(dx * i / 5f, 0f), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-            Engine.Step();
-        }
-        Input.QueueTouches(new Touch { position = at + new Vector2(dx, 0f), phase = TouchPhase.Ended });
-        Engine.Step();
     }
 
     static Dictionary<string, object> Saved(string record) => (Dictionary<string, object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString(record));

@@ -9,52 +9,9 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class RunTests : EngineTest
+public class RunTests : GameTest
 {
-    public RunTests()
-    {
-        UnityEngine.Random.InitState(5);
-        Layout.Load();
-        Engine.Step();
-    }
-
-    static Transform Ship => Layout.Find("World/Ship").transform;
-    static Text Label(string path) => Layout.Find(path).GetComponent<Text>();
     static float Distance => float.Parse(Label("DistancePanel/TextDistance").text.Replace(",", ""));
-    static void Click(string name) => Layout.Find(name).GetComponent<Button>().OnPointerClick(new PointerEventData());
-
-    static void Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0f; !done(); t += Engine.FrameTime)
-        {
-            Assert.True(t < seconds, "timed out");
-            Engine.Step();
-        }
-    }
-
-    // Play from the menu, then frames until the intro is over and the ship is under control.
-    static InGameStateMachineController Play()
-    {
-        Click("Play");
-        Engine.Run(1.2f);
-        var run = Assert.IsType<InGameStateMachineController>(StateMachineController.current);
-        Until(() => run.shipController.IsControlEnabled(), 12f);
-        return run;
-    }
-
-    // As the host's swipe: a finger down at the centre, moved 300 pixels over five frames, then lifted.
-    static void Swipe(float dx)
-    {
-        var at = new Vector2(Screen.width / 2, Screen.height / 2);
-        for (int i = 0; i < 6; i++)
-        {
-            Input.QueueTouches(new Touch { position = at + new Vector2(dx * i / 5f, 0f), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-            Engine.Step();
-        }
-        Input.QueueTouches(new Touch { position = at + new Vector2(dx, 0f), phase = TouchPhase.Ended });
-        Engine.Step();
-    }
-
     static int Score => int.Parse(Label("InGamePanel/TextScore").text.Replace(",", ""));
     static Pattern[] Tiles => MonoSingleton<TerrainManager>.Instance.patternDictionary[0].patterns[0].patternPool
         .Where(t => t.activeSelf).Select(t => t.GetComponent<Pattern>()).ToArray();
