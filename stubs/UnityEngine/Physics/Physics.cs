@@ -132,8 +132,9 @@ namespace UnityEngine
         }
 
         // The project's layer collision matrix (Unity's Physics settings): layer pairs that never touch. The ship's
-        // shots (Projectile) leave from inside the ship (Player) and pass through one another.
-        static bool Ignored(int a, int b) => a == 19 && (b == 12 || b == 19) || b == 19 && a == 12;
+        // shots (Projectile) leave from inside the ship (Player) and pass through one another and the obstacles'
+        // trigger zones (Default).
+        static bool Ignored(int a, int b) => a == 19 && (b == 0 || b == 12 || b == 19) || b == 19 && (a == 0 || a == 12);
 
         // To the collider's object, and to its rigidbody's object when that is another one.
         static void Send(Collider col, string message, object arg)
