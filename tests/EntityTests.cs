@@ -1,47 +1,14 @@
 // R5-R8, R14: orbs, power-ups, boosts, enemies and their shots, and the head start, in runs played from the layout.
 using System;
 using System.Linq;
-using Bingo.Talrorex;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
-public class EntityTests : EngineTest
+public class EntityTests : GameTest
 {
-    public EntityTests() => UnityEngine.Random.InitState(5);
-
-    static Transform Ship => Layout.Find("World/Ship").transform;
-    static Text Label(string path) => Layout.Find(path).GetComponent<Text>();
     static int Number(string path) => int.Parse(Label(path).text.Replace(",", "").TrimEnd('x', ' '));
     static int Bonus => Number("InGamePanel/TextScore") - Mathf.RoundToInt(GameManager.distance * Number("TextMultiplier"));
-    static void Click(string name) => Layout.Find(name).GetComponent<Button>().OnPointerClick(new PointerEventData());
     static T[] Active<T>(string pool) where T : Component => Layout.Find(pool).GetComponentsInChildren<T>().OrderBy(c => c.transform.position.z).ToArray();
-
-    static void Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0f; !done(); t += Engine.FrameTime)
-        {
-            Assert.True(t < seconds, "timed out");
-            Engine.Step();
-        }
-    }
-
-    static void Start()
-    {
-        Layout.Load();
-        Engine.Step();
-    }
-
-    // Plays from the menu, then runs frames until the intro is over and the ship is under control.
-    static InGameStateMachineController Play()
-    {
-        Click("Play");
-        Engine.Run(1.2f);
-        var run = Assert.IsType<InGameStateMachineController>(StateMachineController.current);
-        Until(() => run.shipController.IsControlEnabled(), 12f);
-        return run;
-    }
 
     // Frames with a finger held on the left or right half of the screen (tap steering) that bring the ship to x, until done.
     static void SteerUntil(Func<float> x, Func<bool> done, float seconds)
@@ -59,7 +26,6 @@ public class EntityTests : EngineTest
     [Fact]
     public void OrbsArePlacedInLinesCountedOnceEachAndAMagnetPullsThemInUntilTenRaiseTheMultiplier()
     {
-        Start();
         var run = Play();
         Until(() => Active<Orb>("Orbs").Length > 0, 5f);
         var orbs = Active<Orb>("Orbs");
@@ -90,7 +56,6 @@ public class EntityTests : EngineTest
     [Fact]
     public void PowerUpsArePlacedAndPickedUpJumpMagnetAndInvincibleEachWithItsBannerAndTimer()
     {
-        Start();
         var run = Play();
         Until(() => Active<Powerup>("Powerups").Length > 0, 5f);
         var placed = Active<Powerup>("Powerups")[0];
@@ -130,7 +95,6 @@ public class EntityTests : EngineTest
     [Fact]
     public void BoostsArePlacedAndFlyingThroughOneSpeedsTheShipUpForItsDurationAndRaisesTheMultiplier()
     {
-        Start();
         var run = Play();
         var model = run.shipController.model;
         run.boostController.PlaceBoost(new Vector3(Ship.position.x, 0f, Ship.position.z + 100f));
@@ -169,7 +133,6 @@ public class EntityTests : EngineTest
     [Fact]
     public void EnemiesSpawnAheadAndTheAutoFiredGunShootsOneDownWithEveryHitTakingTheShipsDamage()
     {
-        Start();
         var run = Play();
         var enemies = run.enemyController;
         Until(() => enemies.activeEnemyCount == 1, 6f);
@@ -194,7 +157,6 @@ public class EntityTests : EngineTest
     [InlineData(ProjectileType.MISSILE, 1.5f)]
     public void TheDailyRewardWeaponsFireLaserPairsOrHomingMissilesWithTheirDamage(ProjectileType weapon, float times)
     {
-        Start();
         MonoSingleton<DailyRewardManager>.Instance.useLaser = weapon == ProjectileType.LASER;
         MonoSingleton<DailyRewardManager>.Instance.useMissile = weapon == ProjectileType.MISSILE;
         var run = Play();
@@ -206,7 +168,6 @@ public class EntityTests : EngineTest
     [Fact]
     public void BoostingPastAnEnemyOvertakesItWithItsBannerAndBonus()
     {
-        Start();
         var run = Play();
         var enemies = run.enemyController;
         Until(() => enemies.activeEnemyCount == 1, 6f);
@@ -228,9 +189,10 @@ public class EntityTests : EngineTest
     [Fact]
     public void TheHeadStartPerkOfTheSixthDaysRewardStartsTheRunBoostedAndInvincibleForTwiceTheBoostTime()
     {
+        Engine.Reset();
         PlayerPrefs.SetInt("DailyRewardStreak", 5);
         PlayerPrefs.SetString("DailyRewardTimestamp", DateTime.Now.AddDays(-1).ToString());
-        Start();
+        Layout.Load();
         Engine.Run(1.6f);
         Input.SetKey(KeyCode.Mouse0, true);
         Engine.Step();
