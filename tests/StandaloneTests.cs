@@ -370,3 +370,28 @@ public class StandaloneTests : EngineTest
         Assert.All(pool.GetObstacleList(), o => Assert.Equal("Obstacle", o.transform.parent.name));
     }
 }
+
+public class OlderFloorTests : GameTest
+{
+    [Fact]
+    public void FloorControllerKeepsItsGridUnderTheShipInARun()
+    {
+        Play();
+        var tile = new GameObject("FloorTile");
+        tile.AddComponent<MeshRenderer>();
+        tile.transform.localScale = new Vector3(100, 1, 100);
+        var scene = Resources.PrefabSource;
+        Resources.PrefabSource = (path, type) => path == "Prefabs/Floor" ? tile : scene(path, type);
+        var floor = new GameObject("Floor");
+        floor.SetActive(false);
+        floor.AddComponent<FloorModel>();
+        var view = floor.AddComponent<FloorView>();
+        var controller = floor.AddComponent<FloorController>();
+        floor.SetActive(true);
+        controller.Initialize();
+        Resources.PrefabSource = scene;
+        Until(() => view.CenterFloorTransform.position.z >= Ship.position.z, 2f);
+        Engine.Run(1f);
+        Assert.InRange(view.CenterFloorTransform.position.z - Ship.position.z, 0f, 100f);
+    }
+}
