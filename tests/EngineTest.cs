@@ -19,6 +19,23 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
     }
 
+    // A tap as the splash takes it: the mouse button down for one frame.
+    protected static void Tap()
+    {
+        Input.SetKey(KeyCode.Mouse0, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Mouse0, false);
+    }
+
+    // A start of the app: loads the layout, taps the splash and waits until the menu has faded in.
+    protected static void EnterMenu()
+    {
+        Layout.Load();
+        Engine.Run(1.6f);
+        Tap();
+        Engine.Run(2f);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

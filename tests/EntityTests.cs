@@ -192,12 +192,7 @@ public class EntityTests : GameTest
         Engine.Reset();
         PlayerPrefs.SetInt("DailyRewardStreak", 5);
         PlayerPrefs.SetString("DailyRewardTimestamp", DateTime.Now.AddDays(-1).ToString());
-        Layout.Load();
-        Engine.Run(1.6f);
-        Input.SetKey(KeyCode.Mouse0, true);
-        Engine.Step();
-        Input.SetKey(KeyCode.Mouse0, false);
-        Engine.Run(2f);
+        EnterMenu();
         Click("ButtonRewards");
         Engine.Run(0.5f);
         Click("Day6");

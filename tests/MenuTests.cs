@@ -10,21 +10,11 @@ using Xunit;
 
 public class MenuTests : EngineTest
 {
-    // Loads the layout (a start of the app), taps the splash and waits until the menu has faded in.
-    static void Start()
-    {
-        Layout.Load();
-        Engine.Run(1.6f);
-        Input.SetKey(KeyCode.Mouse0, true);
-        Engine.Step();
-        Input.SetKey(KeyCode.Mouse0, false);
-        Engine.Run(2f);
-    }
 
     static void Restart()
     {
         Engine.Reset();
-        Start();
+        EnterMenu();
     }
 
     static GameObject Find(string path) => Layout.Find(path);
@@ -65,7 +55,7 @@ public class MenuTests : EngineTest
     public void ProfileShowsTheSavedStatsAndTheClassLetter()
     {
         DataHandler.Save(new PlayerData { name = "Player", playerName = "Pilot", highestScore = 750000, shipBestDistance = 1234, orbCollected = 5000, maxMultiplier = 3, totalTimePlayed = 7200 });
-        Start();
+        EnterMenu();
         Assert.Equal("750,000", Text("ProfileStats/Score/TextScore"));
         Assert.Equal("1,234 M", Text("ProfileStats/Distance/TextScore"));
         Assert.Equal("5,000", Text("ProfileStats/Orbs/TextScore"));
@@ -77,7 +67,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void PanelsExpandAndCollapse()
     {
-        Start();
+        EnterMenu();
         foreach (var (panel, open, view, exit) in new[] { ("Profile", "CurrentProfileView", "ExpandedProfileView", "ButtonProfileExit"),
             ("World", "CurrentWorld", "ExpandedWorldView", "ButtonWorldExit"), ("Quests", "CurrentQuest", "ExpandedQuestView", "ButtonQuestExit"),
             ("Missions", "CurrentMission", "ExpandedMissionView", "ButtonMissionExit") })
@@ -100,7 +90,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void SettingsAreAppliedAndKeptAfterARestart()
     {
-        Start();
+        EnterMenu();
         Click("ButtonSettings");
         Engine.Run(0.5f);
         Find("BGM/Slider").GetComponent<Slider>().value = 0.4f;
@@ -122,7 +112,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void DonateAsksTheStoreAndOnlyAPaidDonationUnlocksMusic()
     {
-        Start();
+        EnterMenu();
         Click("ButtonSettings");
         Engine.Run(0.5f);
         Click("BtnDonate");
@@ -144,7 +134,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void BackFromARunADonateTapAsksTheStoreOnce()
     {
-        Start();
+        EnterMenu();
         Click("Play");
         Engine.Run(3f);
         StateMachineController.root.Pop();
@@ -164,7 +154,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void AShipIsBoughtWithOrbsOrRefusedWhenShort()
     {
-        Start();
+        EnterMenu();
         Click("ButtonShip");
         Engine.Run(0.5f);
         Assert.Equal("STEALTH - 02", Text("TextShipName"));
@@ -189,7 +179,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void AQuestOfTheSelectedPathCompletesInARunAndItsRewardIsCollected()
     {
-        Start();
+        EnterMenu();
         Assert.Equal("PATH OF MASTERY", Text("CurrentQuest/TextPath"));
         var quests = MonoSingleton<QuestManager>.Instance;
         quests.PlayCurrentQuest();
@@ -214,7 +204,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void AFinishedPathGivesItsPerkOnceItsRewardsAreCollected()
     {
-        Start();
+        EnterMenu();
         var quests = MonoSingleton<QuestManager>.Instance;
         for (int id = 7; id < 14; id++) quests.SetQuestFinished(id);
         Assert.Equal(1, quests.powerQuestFinished);
@@ -230,7 +220,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void ThreeDailyMissionsAreShownAndARunsResultsAddProgress()
     {
-        Start();
+        EnterMenu();
         var missions = MonoSingleton<MissionManager>.Instance.GetDailyMissions();
         Assert.Equal(3, missions.Select(m => m.type).Distinct().Count());
         Assert.Equal(missions[0].description.ToUpper(), Text("CurrentMission/Mission0/TextTitle"));
@@ -245,7 +235,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void TheOpenDaysRewardIsClaimedWithATap()
     {
-        Start();
+        EnterMenu();
         Assert.Equal(1, MonoSingleton<DailyRewardManager>.Instance.dailyRewardStreak);
         Click("ButtonRewards");
         Engine.Run(0.5f);
@@ -266,7 +256,7 @@ public class MenuTests : EngineTest
     {
         PlayerPrefs.SetInt("DailyRewardStreak", 4);
         PlayerPrefs.SetString("DailyRewardTimestamp", DateTime.Now.AddDays(-1).ToString());
-        Start();
+        EnterMenu();
         Assert.Equal(5, MonoSingleton<DailyRewardManager>.Instance.dailyRewardStreak);
         Click("ButtonRewards");
         Engine.Run(0.5f);
@@ -280,7 +270,7 @@ public class MenuTests : EngineTest
     public void TheWorldOfTheWeekShowsTheSeedTheTimerAndTheOfflineState()
     {
         PlayerPrefs.SetString("WorldSeed", "255");
-        Start();
+        EnterMenu();
         Assert.Equal("00000000000000FF", Text("WorldIDValue"));
         Assert.Equal("23H 59MIN", Text("NewWorldTimer"));
         Click("CurrentWorld");
@@ -294,7 +284,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void LeaderboardRowsAreFilledAndTheTabsSwitch()
     {
-        Start();
+        EnterMenu();
         var rows = Find("LBGlobalList/Content").GetComponentsInChildren<LeaderboardElement>();
         Assert.Equal(10, rows.Length);
         string Row(int i) => string.Join(" ", new[] { "Number", "Rank", "Username", "Score" }.Select(n => rows[i].transform.Find(n).GetComponent<Text>().text));
@@ -309,7 +299,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void RecordsSurviveARestart()
     {
-        Start();
+        EnterMenu();
         var missions = MonoSingleton<MissionManager>.Instance.GetDailyMissions().Select(m => m.id).OrderBy(i => i).ToArray();
         var first = MonoSingleton<MissionManager>.Instance.GetDailyMission(0);
         MonoSingleton<MissionManager>.Instance.CheckMissionCompletion(first.type, 1);

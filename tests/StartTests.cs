@@ -13,13 +13,6 @@ public class StartTests : EngineTest
 
     public StartTests() => Layout.Load();
 
-    static void Tap()
-    {
-        Input.SetKey(KeyCode.Mouse0, true);
-        Engine.Step();
-        Input.SetKey(KeyCode.Mouse0, false);
-    }
-
     [Fact]
     public void StartEntersTheMainStatePlaysMenuMusicShowsTheSplashAndATapEntersTheMenu()
     {
