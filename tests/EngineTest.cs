@@ -39,6 +39,9 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         Engine.Reset();
+        // The game keeps these in statics that a fresh start of the app has at 0.
+        GameManager.donateIndex = 0;
+        GameManager.jumpPowerUpCount = 0;
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
     }
 }
