@@ -39,9 +39,10 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         Engine.Reset();
-        // The game keeps these in statics that a fresh start of the app has at 0.
+        // The game keeps these in statics that a fresh start of the app has at 0 (tap control).
         GameManager.donateIndex = 0;
         GameManager.jumpPowerUpCount = 0;
+        SettingsController.UpdateControlMethod(true);
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
     }
 }
