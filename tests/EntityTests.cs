@@ -130,14 +130,21 @@ public class EntityTests : GameTest
         return enemies.Single(e => e.health <= 0f);
     }
 
+    // Waits for the first enemy to spawn, then 0.6 s for it to fly in ahead of the ship.
+    static Enemy FirstEnemy(InGameStateMachineController run)
+    {
+        Until(() => run.enemyController.activeEnemyCount == 1, 6f);
+        var enemy = run.enemyController.model.enemyList.Last();
+        Engine.Run(0.6f);
+        return enemy;
+    }
+
     [Fact]
     public void EnemiesSpawnAheadAndTheAutoFiredGunShootsOneDownWithEveryHitTakingTheShipsDamage()
     {
         var run = Play();
         var enemies = run.enemyController;
-        Until(() => enemies.activeEnemyCount == 1, 6f);
-        var enemy = enemies.model.enemyList.Last();
-        Engine.Run(0.6f);
+        var enemy = FirstEnemy(run);
         Assert.InRange(enemy.transform.position.z - Ship.position.z, 50f, 200f);
         Assert.InRange(enemy.transform.position.y, Ship.position.y - 3f, Ship.position.y + 3f);
         Assert.Equal(ProjectileType.GUN, run.projectileController.activeProjectile);
@@ -170,9 +177,7 @@ public class EntityTests : GameTest
     {
         var run = Play();
         var enemies = run.enemyController;
-        Until(() => enemies.activeEnemyCount == 1, 6f);
-        var enemy = enemies.model.enemyList.Last();
-        Engine.Run(0.6f);
+        var enemy = FirstEnemy(run);
         float aside = enemy.transform.position.x + 60f;
         if (Mathf.Abs(enemy.transform.position.x - Ship.position.x) < 40f) SteerUntil(() => aside, () => Mathf.Abs(Ship.position.x - aside) < 5f, 2f);
         int bonus = Bonus;
