@@ -79,15 +79,15 @@ public class GhostController : Controller
         else
         {
             var recordingBestRunID = FilmData.Substring(FilmData.Length - 16, 16);
-            var currentBestRunID = string.Format("{0:X16}", PlayerPrefs.GetString("WorldSeed", "0"));
+            var currentBestRunID = ulong.Parse(PlayerPrefs.GetString("WorldSeed", "0")).ToString("X16");
             if (recordingBestRunID.Equals(currentBestRunID))
             {
-                recordingBestRunFilm = replayBestRunRecorder.ImportFilmFromJSON(FilmData);
+                recordingBestRunFilm = replayBestRunRecorder.ImportFilmFromJSON(FilmData.Substring(0, FilmData.Length - 16));
             }
         }
 
         replayBestRunShipController.shipChildTransform.gameObject.SetActive(false);
-        replayBestRunShipController.shipChildTransform.gameObject.SetActive(false);
+        replayLastRunShipController.shipChildTransform.gameObject.SetActive(false);
         playbackLastRunFilm = null;
         playbackBestRunFilm = null;
 
@@ -103,7 +103,7 @@ public class GhostController : Controller
         replayLastRunShipController.ResetTrail(true);
 
         replayBestRunShipController.shipChildTransform.gameObject.SetActive(false);
-        replayBestRunShipController.shipChildTransform.gameObject.SetActive(false);
+        replayLastRunShipController.shipChildTransform.gameObject.SetActive(false);
 
         replayLastRunShipController.shipTransform.position = Vector3.zero;
         replayBestRunShipController.shipTransform.position = Vector3.zero;
@@ -236,7 +236,7 @@ public class GhostController : Controller
             {
                 recordingBestRunFilm = recordingLastRunFilm;
                 var filmData = replayBestRunRecorder.ExportFilmAsJSON(recordingBestRunFilm);
-                filmData = filmData + string.Format("{0:X16}", PlayerPrefs.GetString("WorldSeed", "0"));
+                filmData = filmData + ulong.Parse(PlayerPrefs.GetString("WorldSeed", "0")).ToString("X16");
                 File.WriteAllText(Application.persistentDataPath + @"/Film.txt", filmData);
             }
         }

@@ -1,6 +1,6 @@
 /*
  * Drives a replay recorder from a test screen. Space starts and stops recording, the stopped film
- * is applied to the actor every frame at the current playback position, and the GUI toggles play
+ * is applied to the actor every frame while not recording, at the current playback position, and the GUI toggles play
  * or pause, scrubs with a slider and exports the film as JSON. Before any film exists, the GUI
  * instead offers to import JSON from a resource or to download a gzip-compressed recording. That
  * download is decompressed in memory before import.
@@ -53,9 +53,9 @@ public class RecordTest : MonoBehaviour
             }
         }
 
-        // Once a film exists it is applied every frame, even while paused, so moving the slider in
-        // OnGUI shows at once; blending between frames is on.
-        if (recordedFilm != null)
+        // Once a film exists it is applied every frame but while recording, even while paused, so
+        // moving the slider in OnGUI shows at once; blending between frames is on.
+        if (recordedFilm != null && !recorder.IsRecording)
         {
             if (isPlaying)
             {
@@ -113,10 +113,11 @@ public class RecordTest : MonoBehaviour
     }
 
     IEnumerator GetFromWWW() {
-        // The coroutine resumes only after the download finishes; the response body is then read
-        // as gzip data holding the JSON.
+        // The coroutine resumes only after the download finishes; a failed download ends it, else
+        // the response body is read as gzip data holding the JSON.
         using (WWW www = new WWW (webURL)) {
             yield return www;
+            if (!string.IsNullOrEmpty (www.error)) yield break;
             string jsonString = Decompress (www.bytes);
 
             recordedFilm = recorder.ImportFilmFromJSON (jsonString);

@@ -134,6 +134,7 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 		// Set up a new film
 		film = new Film();
 		currentTime = 0;
+		accumulatedDelta = 0;
 		frameCount = 0;
 		IsRecording = true;
 	}
@@ -229,7 +230,7 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 		// something to write, followed by an array of actor names. A name's index, written in
 		// hexadecimal, is its key in the frames.
 		var root = new List<object>(4);
-		var initialCapacity = actors.Count*2;
+		var initialCapacity = (actors != null ? actors.Count : 0)*2;
 		var nameMapping = new Dictionary<string, string>(initialCapacity);
 		var lastFrameMapping = new Dictionary<string, Film.TransformInfo>(initialCapacity);
 		var persistantNames = new List<string>(initialCapacity);

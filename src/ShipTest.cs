@@ -193,7 +193,7 @@ public class ShipTest : MonoBehaviour {
             stopRotate = true;
         }
         Vector3 lockRot = new Vector3(currentShipRotation.x, 180, clampRotation);        
-        shipTransform.localRotation = Quaternion.Lerp(shipTransform.localRotation, Quaternion.Euler(lockRot), Time.fixedDeltaTime*5);
+        shipTransform.localRotation = Quaternion.Lerp(shipTransform.localRotation, Quaternion.Euler(lockRot), Time.deltaTime*5);
 
         Vector3 camRot = new Vector3(0f, 0f, currentTurn * -3f);
         cameraTransform.rotation = Quaternion.Lerp(cameraTransform.rotation, Quaternion.Euler(camRot), Time.deltaTime * 5);
@@ -346,7 +346,7 @@ public class ShipTest : MonoBehaviour {
     public void Turn(float direction, int status) {
         turnDirection = direction;
         turnStatus = status;
-        turnSpeed = cachedTurnSpeed;
+        if (direction == 0) turnSpeed = cachedTurnSpeed;
         isTurning = status == 0 ? false : true;
     }
 

@@ -364,7 +364,7 @@ public class ShipView : View<SonicSurge>
 		
 		Vector3 targetRotation = new Vector3(rotationLanding, 180, clampRotation);
 
-		shipTransform.localRotation = Quaternion.Lerp(shipTransform.localRotation, Quaternion.Euler(targetRotation), Time.fixedDeltaTime * 5);
+		shipTransform.localRotation = Quaternion.Lerp(shipTransform.localRotation, Quaternion.Euler(targetRotation), Time.deltaTime * 5);
 	    Vector3 cameraRotation = new Vector3(0, 0, currentTurn * -3);
         cameraTransform.rotation = Quaternion.Lerp(cameraTransform.rotation, Quaternion.Euler(cameraRotation), Time.deltaTime * 5);
 
@@ -682,7 +682,7 @@ public class ShipView : View<SonicSurge>
             if (GameManager.jumpCount == ingameController.inGameStateController.targetJump)
 			      	Messenger.Send<GameEventTags>(GameEventTags.ONCOMPLETEDMISSION, MissionType.Jump , jumpCount);
 
-            GameManager.jumpHeight += jumpCount * jumpHeight;
+            GameManager.jumpHeight += jumpHeight;
 			Debug.Log("jumping");
         }
     }
@@ -853,7 +853,7 @@ public class ShipView : View<SonicSurge>
         ingameController.inGameStateController.ResumeBGM();
         shipRigidBody.isKinematic = false;
         windFx.Play(true);
-        Invincible();
+        if (!isInvincible) Invincible();
     }
 
     private void CheckQuest()

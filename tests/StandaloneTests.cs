@@ -2,6 +2,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using Bingo;
 using ProBuilder2.Common;
 using ProBuilder2.Examples;
@@ -72,6 +73,11 @@ public class StandaloneTests : EngineTest
             GUILayout.Click("Export As JSON");
             Engine.Step();
             Assert.EndsWith("[\"Cube\"]]", File.ReadAllText("Assets/Resources/Take.txt"));
+
+            // A second take records the live spin, not the first take played back.
+            Press(KeyCode.Space);
+            Engine.Run(0.5f);
+            Assert.NotEqual(first, actor.rotation);
         }
         finally { Directory.SetCurrentDirectory(cwd); }
     }
@@ -234,8 +240,7 @@ public class StandaloneTests : EngineTest
         return ship.AddComponent<ReplayShipController>();
     }
 
-    [Fact]
-    public void GhostControllerPlaysBackOnItsShipsStopsRecordingOnPauseAndParksThem()
+    static (GhostController, ReplayShipController, ReplayShipController, ReplayRecorder) GhostRig()
     {
         var ghosts = Add<GhostController>("GhostController");
         var last = GhostShip(ghosts.transform, "LastRunShip");
@@ -243,6 +248,13 @@ public class StandaloneTests : EngineTest
         var recorder = Add<ReplayRecorder>("ReplayLastRunRecorder", ghosts.transform);
         Go("ReplayBestRunRecorder", ghosts.transform, typeof(ReplayRecorder));
         ghosts.Initialize(null, null);
+        return (ghosts, last, best, recorder);
+    }
+
+    [Fact]
+    public void GhostControllerPlaysBackOnItsShipsStopsRecordingOnPauseAndParksThem()
+    {
+        var (ghosts, last, best, recorder) = GhostRig();
 
         var runner = Go("Runner").transform;
         recorder.AddActor("ShipR", runner);
@@ -258,7 +270,25 @@ public class StandaloneTests : EngineTest
         Assert.Equal(Vector3.zero, last.shipTransform.position);
         Assert.Equal(Vector3.zero, best.shipTransform.position);
         Assert.False(best.shipChildTransform.gameObject.activeSelf);
+        Assert.False(last.shipChildTransform.gameObject.activeSelf);
         Assert.Equal(0f, best.transform.Find("Trail").GetComponent<TrailRenderer>().time);
+    }
+
+    [Fact]
+    public void GhostControllerLoadsTheBestRunSavedWithTheWorldSeed()
+    {
+        var (ghosts, _, _, recorder) = GhostRig();
+        var runner = Go("Runner").transform;
+        recorder.AddActor("ShipR", runner);
+        recorder.StartRecording();
+        runner.position = new Vector3(3, 0, 50);
+        Engine.Step(3);
+        var film = recorder.StopRecording();
+        PlayerPrefs.SetString("WorldSeed", "12345");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "Film.txt"), recorder.ExportFilmAsJSON(film) + 12345UL.ToString("X16"));
+        typeof(GhostController).GetMethod("InitGhostRecorder", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ghosts, null);
+        Assert.Equal(film.FrameCount, ghosts.recordingBestRunFilm.FrameCount);
     }
 
     [Fact]
