@@ -1,9 +1,9 @@
 /*
  * Drives a replay recorder from a test screen. Space starts and stops recording, the stopped film
- * is applied to the actor every frame while not recording, at the current playback position, and the GUI toggles play
- * or pause, scrubs with a slider and exports the film as JSON. Before any film exists, the GUI
- * instead offers to import JSON from a resource or to download a gzip-compressed recording. That
- * download is decompressed in memory before import.
+ * is applied to the actor every frame while not recording, at the current playback position, and
+ * the GUI toggles play or pause, scrubs with a slider and exports the film as JSON. Before any film
+ * exists, the GUI instead offers to import JSON from a resource or to download a gzip-compressed
+ * recording. That download is decompressed in memory before import.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +53,7 @@ public class RecordTest : MonoBehaviour
             }
         }
 
-        // Once a film exists it is applied every frame but while recording, even while paused, so
+        // Once a film exists it is applied every frame except while recording, even while paused, so
         // moving the slider in OnGUI shows at once; blending between frames is on.
         if (recordedFilm != null && !recorder.IsRecording)
         {
