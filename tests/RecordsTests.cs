@@ -42,6 +42,18 @@ public class RecordsTests : EngineTest
     }
 
     [Fact]
+    public void DataHandlerLoadsListsAndMapsSavedAsNull()
+    {
+        var rec = BasicData.Get<TestIDLite>("empty");
+        rec.Save();
+        rec.names = new List<string> { "a" };
+        rec.floatMap = new Dictionary<string, float> { { "x", 1f } };
+        Assert.True(rec.Load());
+        Assert.Null(rec.names);
+        Assert.Null(rec.floatMap);
+    }
+
+    [Fact]
     public void CsvHandlerReadsTypedRecords()
     {
         var list = CSVHandler.GetInfoList<TestIDLite>("TestIDLite");
@@ -57,5 +69,16 @@ public class RecordsTests : EngineTest
         Assert.Equal(new[] { 40, 50 }, beta.numbers);
         Assert.Null(CSVHandler.GetInfo<TestIDLite>("TestIDLite", "gamma"));
         Assert.Null(CSVHandler.GetInfoList<TestIDLite>("NoSuchFile"));
+    }
+
+    [Fact]
+    public void CsvHandlerReadsWindowsLineEndingsAndAFinalNewline()
+    {
+        var list = CSVHandler.GetInfoList<TestIDLite>("TestIDLiteCrlf");
+        Assert.Equal(new[] { "delta", "epsilon" }, list.ConvertAll(r => r.name));
+        Assert.Equal(new[] { "e", "f" }, list[0].names);
+        Assert.Equal(2f, list[0].floatMap["w"]);
+        Assert.Equal("r4", list[1].rID);
+        Assert.Equal(0.5f, list[1].floatMap["v"]);
     }
 }

@@ -70,6 +70,7 @@ public class UtilityTests : EngineTest
         Assert.Null(BPool.Spawn("orb"));
 
         BPool.Despawn(b);
+        Assert.False(b.activeSelf);
         Assert.Equal(1, b.GetComponent<Poolable>().despawns);
         Assert.Same(pool, b.transform.parent);
         Assert.Same(b, BPool.Spawn("orb"));
@@ -82,6 +83,26 @@ public class UtilityTests : EngineTest
         Assert.Equal(0, pool.childCount);
         Assert.True(b == null);
         Assert.True(a != null);
+    }
+
+    [Fact]
+    public void PoolManagerHooksExpandedCopiesAndLowersCapacityOnShrink()
+    {
+        new GameObject("Shard").AddComponent<Poolable>().gameObject.CreatePool("shard", 0);
+        Assert.Null(BPool.Spawn("shard"));
+        BPool.ExpandCapacity("shard", 2);
+        var a = BPool.Spawn("shard").GetComponent<Poolable>();
+        BPool.Despawn(a.gameObject);
+        Assert.Equal(1, a.spawns);
+        Assert.Equal(1, a.despawns);
+
+        var pool = BPool.Instance.transform.Find("Pool");
+        BPool.ShrinkCapacity("shard", 1);
+        BPool.ShrinkCapacity("shard", 1);
+        Engine.Step();
+        Assert.Equal(1, pool.childCount);
+        BPool.ExpandCapacity("shard", 3);
+        Assert.Equal(3, pool.childCount);
     }
 
     [Fact]
@@ -107,7 +128,11 @@ public class UtilityTests : EngineTest
     {
         var source = new Dictionary<string, int> { { "a", 1 } };
         var ro = new ReadOnlyDictionary<string, int>(source);
+        Assert.Single(ro.Keys);
+        Assert.Single(ro.Values);
         source["b"] = 2;
+        Assert.Equal(new[] { "a", "b" }, ro.Keys);
+        Assert.Equal(new[] { 1, 2 }, ro.Values);
         Assert.Equal(2, ro.Count);
         Assert.Equal(2, ro["b"]);
         Assert.Throws<NotSupportedException>(() => ro["a"] = 5);

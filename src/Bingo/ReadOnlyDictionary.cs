@@ -66,12 +66,9 @@ namespace Bingo {
 		/// </value>
 		public ICollection<TKey> Keys {
 			get {
-				if (_keys == null) {
-					// Built once from the keys present at first access, then reused: wrap {a},
-					// read Keys, add b to the source, and ContainsKey(b) is true while Keys still
-					// lists only a.
-					_keys = new ReadOnlyCollection<TKey>(new List<TKey>(_dict.Keys));
-				}
+				// Built anew from the keys present at each access, so entries added to or removed
+				// from the source show here as they do in ContainsKey.
+				_keys = new ReadOnlyCollection<TKey>(new List<TKey>(_dict.Keys));
 				return _keys;
 			}
 		}
@@ -105,12 +102,9 @@ namespace Bingo {
 		/// </value>
 		public ICollection<TValue> Values {
 			get {
-				if (_values == null) {
-					// Same snapshot rule as Keys: a value replaced in the source after first
-					// access still shows its old value here, while the indexer returns the new
-					// one.
-					_values = new ReadOnlyCollection<TValue>(new List<TValue>(_dict.Values));
-				}
+				// Built anew at each access, as Keys is, so a value replaced in the source shows
+				// here as it does through the indexer.
+				_values = new ReadOnlyCollection<TValue>(new List<TValue>(_dict.Values));
 				return _values;
 			}
 		}

@@ -98,7 +98,10 @@ namespace Bingo.Talrorex
                 var value = idLiteMap[p.Name];
                 var type = p.PropertyType;
 
-                if (type.IsGenericType)
+                // A list or map saved as null loads back as null.
+                if (value == null && type.IsGenericType)
+                    p.SetValue(this, null, null);
+                else if (type.IsGenericType)
                 {
                     var definition = type.GetGenericTypeDefinition();
                     if (definition == typeof(List<>))

@@ -210,22 +210,24 @@ namespace Bingo.Talrorex
 
         static string[] SplitDictionaryKeyValuePair(this string str)
         {
-            str.Replace("\r\n", string.Empty);
+            str = str.Replace("\r\n", string.Empty);
             return str.Split(':');
         }
         static string[] SplitDefaultDelimeter(this string str)
         {
-            str.Replace("\r\n", string.Empty);
+            str = str.Replace("\r\n", string.Empty);
             return str.Split('|');
         }
         static string[] SplitRows(this string str)
         {
-            str.Replace("\r\n", string.Empty);
-            return str.Split('\n');
+            // Windows line endings become plain ones, and empty rows, such as the one after a
+            // final newline, are dropped.
+            str = str.Replace("\r\n", "\n");
+            return str.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
         static string[] SplitValues(this string str)
         {
-            str.Replace("\r\n", string.Empty);
+            str = str.Replace("\r\n", string.Empty);
             return str.Split(',');
         }
     }

@@ -22,6 +22,7 @@ namespace Bingo.Talrorex {
 		public void RemoveListeners () {
 			if (onUClick != null) { onUClick.RemoveAllListeners (); }
 			if (onClick != null) { onClick.RemoveAllListeners (); }
+			if (onUDown != null) { onUDown.RemoveAllListeners (); }
 		}
 
 		public override void OnPointerClick (UnityEngine.EventSystems.PointerEventData eventData) {

@@ -2,7 +2,7 @@
  * Keeps named pools of prebuilt copies of a prototype object so they are reused instead of created
  * and destroyed. Add builds a bucket of inactive copies under a Pool root. Spawn takes a copy out,
  * places and activates it, and calls OnSpawn. Despawn calls OnDespawn, hands the copy back to its
- * bucket and reparents it. A shared map from each copy's GameObject hash code to its PoolItem lets
+ * bucket, reparents and deactivates it. A shared map from each copy's GameObject hash code to its PoolItem lets
  * Despawn find the bucket from the object alone.
  */
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ namespace Bingo.Utility {
 			PoolBucket bucket;
 			if (Instance._pool.TryGetValue(key, out bucket)) {
 				var item = bucket.Pick ();
-				// Null here means the bucket is exhausted under DontPick.
+				// Null here means the bucket is exhausted under DontPick, or holds no copies at all.
 				if (item == null) {
 					return null;
 				}
@@ -96,6 +96,7 @@ namespace Bingo.Utility {
 				}
 				Instance._pool[item.key].Return (item);
 				item.transform.parent = Instance._poolParent;
+				go.SetActive (false);
 			}
 		}
 		#endregion
@@ -204,7 +205,7 @@ namespace Bingo.Utility {
 			}
 
 			public PoolItem Pick () {
-				PoolItem result;
+				PoolItem result = null;
 
 				if (pooledGameObjects.Count > 0) {
 					// Idle items leave from the front and Return appends at the back, so the
@@ -212,7 +213,7 @@ namespace Bingo.Utility {
 					result = pooledGameObjects[0];
 					pooledGameObjects.Remove (result);
 					activeGameObjects.Add (result);
-				} else {
+				} else if (activeGameObjects.Count > 0) {
 					switch (pickingPolicy) {
 						case Policy.PickOldest:
 						// NotDefined falls through to default and behaves like PickOldest.
@@ -255,6 +256,7 @@ namespace Bingo.Utility {
 						var go = Instantiate (prototype);
 						var item = go.AddComponent<PoolItem> ();
 						item.key = key;
+						item.iPoolable = go.GetComponent (typeof (IPoolable)) as IPoolable;
 						go.transform.parent = _parent;
 						go.SetActive (false);
 						pooledGameObjects.Add (item);
@@ -267,7 +269,8 @@ namespace Bingo.Utility {
 			public void Shrink (int maxCapacity = 0) {
 				// Only idle items are destroyed, taken from the end of the free list, never items
 				// in use. With capacity 10 and four idle, Shrink(7) removes min(3, 4) = 3,
-				// Shrink(0) removes all four, and a value above capacity removes none.
+				// Shrink(0) removes all four, and a value above capacity removes none. Capacity
+				// drops by the number removed.
 				maxCapacity = Mathf.Min (maxCapacity, capacity);
 
 				var removeCount = Mathf.Min (capacity - maxCapacity, pooledGameObjects.Count);
@@ -278,6 +281,7 @@ namespace Bingo.Utility {
 					Destroy (go);
 				}
 				pooledGameObjects.RemoveRange (pooledGameObjects.Count - removeCount, removeCount);
+				capacity -= removeCount;
 			}
 		}
 		#endregion
