@@ -57,16 +57,16 @@ public class Box : MonoBehaviour
         shipTransform = ship;
         boxType = type;
         newBoxType = type;
-        obstacleType = obstacle;
+        obstacleType = cachedobstacleType = obstacle;
         box.localScale = defaultScale;
         normalRadius = obstacleRadius;
         rectangleRadius = normalRadius + 100;
         zoffset = RenderSettings.fogEndDistance + 600;
         stopObjectRespawn = true;
-        CheckObstaclePosition();
 
         SpawnObstacle();
-        this.obstacle = box.GetChild(0).gameObject;
+        this.obstacle = box.GetChild((int)obstacleType).gameObject;
+        CheckObstaclePosition();
 
         Messenger.AddListener<GameEventTags>(GameEventTags.CHANGELEVEL, OnChangeLevel);
         Messenger.AddListener<GameEventTags>(GameEventTags.CHANGEOBSTACLE, OnChangeObstacle);
@@ -80,7 +80,7 @@ public class Box : MonoBehaviour
 
     void OnChangeObstacle(params System.Object[] args)
     {
-        obstacleType = (ObstacleType)args[0];
+        obstacleType = cachedobstacleType = (ObstacleType)args[0];
     }
 
     void OnStopObjectRespawn(params System.Object[] args)
@@ -249,7 +249,7 @@ public class Box : MonoBehaviour
     void UpdateObstacleType()
     {
         float r = 0;
-        if(obstacleType == ObstacleType.Combination1)
+        if(cachedobstacleType == ObstacleType.Combination1)
         {
             obstacleType = (ObstacleType)Random.Range(0, 2);
         }

@@ -43,6 +43,11 @@ public class BoxModel : Model
     {
         type = BoxType.Default;
         obstacleType = ObstacleType.Box;
+        if (!isInitialized)
+        {
+            isInitialized = true;
+            cachedObstacleRadius = obstacleRadius;
+        }
         obstacleRadius = cachedObstacleRadius;
     }
 }

@@ -20,6 +20,7 @@ public class BoxView : View<SonicSurge>
     public void Initialize(BoxModel model, Transform ship)
     {
         model.Initialize();
+        obstacleEntryList = model.obstacleEntryList;
     }
 
     IEnumerator PlaceBoxes(BoxModel model, Transform ship)

@@ -50,11 +50,11 @@ public class FloorView : Bingo.View
 
     private void InitFloor(GameObject prefab)
     {
-        for (int i = -centerIndex; i < centerIndex + 1; i++)
+        for (int i = -centerIndex; i < tileSize - centerIndex; i++)
         {
             List<GameObject> subfloor = new List<GameObject>();
 
-            for (int j = -centerIndex; j < centerIndex + 1; j++)
+            for (int j = -centerIndex; j < tileSize - centerIndex; j++)
             {
                 GameObject floorGO = Instantiate(prefab) as GameObject;
                 floorGO.name = "x: " + i + " y: " + j;
@@ -71,9 +71,9 @@ public class FloorView : Bingo.View
 
     private void ResetFloor()
     {
-        for (int i = -centerIndex; i < centerIndex + 1; i++)
+        for (int i = -centerIndex; i < tileSize - centerIndex; i++)
         {
-            for (int j = -centerIndex; j < centerIndex + 1; j++)
+            for (int j = -centerIndex; j < tileSize - centerIndex; j++)
             {
                 GameObject floorGO = floorList[i + centerIndex][j + centerIndex];
                 floorGO.name = "x: " + i + " y: " + j;

@@ -26,7 +26,7 @@ public class GrowingSphere : GrowingObstacle
         {
             return;
         }
-        fallOnce = false;
+        fallOnce = true;
         // Moves to world height zero over 0.8 seconds. InQuint starts slowly and speeds up, so the
         // sphere lands hard.
         obstacle.DOMoveY(0, 0.8f)
@@ -50,6 +50,7 @@ public class GrowingSphere : GrowingObstacle
     protected override void Initialize()
     {
         base.Initialize();
+        fallOnce = false;
         Vector3 pos = obstacle.transform.localPosition;
         pos.y = 700;
         obstacle.transform.localPosition = pos;

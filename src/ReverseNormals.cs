@@ -37,6 +37,7 @@ public class ReverseNormals : MonoBehaviour
         }
 
         MeshCollider collider = GetComponent<MeshCollider>();
-        collider.sharedMesh = meshFilter.mesh;
+        if (collider != null)
+            collider.sharedMesh = meshFilter.mesh;
     }
 }

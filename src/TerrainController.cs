@@ -148,6 +148,11 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
         size = ((size % 3 == 0) && size != 0) ? size : 3;
         centerIndex = Mathf.RoundToInt(size / 2);
 
+        if (currentSector - 1 > randIndex.Count - 1)
+        {
+            currentSector = Random.Range(1, randIndex.Count + 1);
+        }
+
         int listCount = 0;
 
         for (int i = -centerIndex; i < centerIndex + 1; i++)

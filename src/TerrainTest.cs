@@ -31,6 +31,7 @@ public class TerrainTest : MonoBehaviour {
     }
 
     void OnEnable() {
+        if (m_gridTerrain.Count > 0) return;
         m_size = (m_size % 3 == 0 && m_size != 0) ? m_size : 3;
         m_centerIndex = Mathf.RoundToInt(m_size / 2);
         for (int row = -m_centerIndex; row < m_centerIndex + 1; row++) {

@@ -25,6 +25,7 @@ public class TiltingSphere : TiltingObstacle {
 
     protected override void Initialize() {
         base.Initialize();
+        moveOnce = false;
         movePos = rand.Range(0, 2) == 0 ? -1300 : 1300;
         moveSpeed = rand.Range(70f, 150f);
     }

@@ -116,6 +116,16 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void ARunStartedPastTheHundredthSectorStillLaysItsTiles()
+    {
+        Layout.Find("Level").GetComponent<LevelModel>().sector = 101;
+        Play();
+        var laid = MonoSingleton<TerrainManager>.Instance.patternDictionary.SelectMany(s => s.patterns).SelectMany(p => p.patternPool).Where(t => t.activeSelf).ToList();
+        Assert.Equal(9, laid.Count);
+        Assert.True(laid.Max(t => t.transform.position.z) > Ship.position.z);
+    }
+
+    [Fact]
     public void ObstaclesWaitForTheShipThenGrowTiltMoveRotateAndStomp()
     {
         Play();

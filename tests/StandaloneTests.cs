@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Bingo;
+using DG.Tweening;
 using ProBuilder2.Common;
 using ProBuilder2.Examples;
 using UnityEngine;
@@ -162,6 +163,22 @@ public class StandaloneTests : EngineTest
         Input.mousePosition = new Vector3(600, 100);
         Engine.Step(2);
         Assert.Null(VRInputModule.targetObject);
+
+        var shell = Go("Shell", null, typeof(MeshFilter));
+        shell.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[3], normals = new[] { Vector3.up, Vector3.up, Vector3.up }, triangles = new[] { 0, 1, 2 } };
+        shell.AddComponent<ReverseNormals>();
+        Assert.DoesNotContain("Error", Logged(() => Engine.Step()));
+        Assert.Equal(new[] { 1, 0, 2 }, shell.GetComponent<MeshFilter>().mesh.triangles);
+    }
+
+    static string Logged(System.Action act)
+    {
+        var log = new StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
+        try { act(); }
+        finally { System.Console.SetOut(stdout); }
+        return log.ToString();
     }
 
     [Fact]
@@ -310,6 +327,9 @@ public class StandaloneTests : EngineTest
         Engine.Step();
         Assert.Equal(new[] { 0f, 2560, 5120 }, Spots(terrain.transform, p => p.x));
         Assert.Equal(new Vector3(1500, 0, 1000), grid.m_sphere.position);
+        terrain.SetActive(false);
+        terrain.SetActive(true);
+        Assert.Equal(9, terrain.transform.childCount);
 
         var tile = Go("FloorTile", null, typeof(MeshRenderer));
         tile.transform.localScale = new Vector3(100, 1, 100);
@@ -325,6 +345,70 @@ public class StandaloneTests : EngineTest
         view.RecyleFloor(Direction.Left);
         Assert.Equal(new Vector3(-100, 0, 100), view.CenterFloorTransform.position);
         Assert.Same(floor.transform, view.dome.transform.parent);
+
+        // A grid of six by six tiles moves each of its six columns a tile ahead.
+        model.tileSize = 6;
+        var wide = Go("WideFloor", null, typeof(FloorView)).GetComponent<FloorView>();
+        wide.Initialize(model);
+        wide.RecyleFloor(Direction.Front);
+        var tiles = wide.GetComponentsInChildren<MeshRenderer>().Select(r => r.transform.localPosition).ToList();
+        Assert.Equal(36, tiles.Count);
+        Assert.Equal(new[] { -200f, -100, 0, 100, 200, 300 }, tiles.Select(p => p.z).Distinct().OrderBy(z => z));
+    }
+
+    // A trigger obstacle with its moving child and the child's dust, and a player body to fly through it.
+    static (T, Transform, ParticleSystem) TriggerObstacle<T>() where T : Component
+    {
+        var go = Go(typeof(T).Name, null, typeof(BoxCollider));
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        var ball = Go("Ball", go.transform).transform;
+        return (go.AddComponent<T>(), ball, Add<ParticleSystem>("Dust", ball));
+    }
+
+    static void FlyThrough(Transform player)
+    {
+        player.position = new Vector3(0, 0, -100);
+        Engine.Step(2);
+        player.position = Vector3.zero;
+        Engine.Step(2);
+    }
+
+    [Fact]
+    public void SphereObstaclesFallOrRollOncePerUseAndAgainWhenReused()
+    {
+        var player = Go("Player", null, typeof(Rigidbody), typeof(BoxCollider));
+        player.layer = LayerMask.NameToLayer("Player");
+        player.GetComponent<Rigidbody>().isKinematic = true;
+        Add<Camera>("Camera").gameObject.tag = "MainCamera";
+        var (falling, ball, dust) = TriggerObstacle<GrowingSphere>();
+        Assert.Equal(700f, ball.localPosition.y);
+        FlyThrough(player.transform);
+        Engine.Run(1f);
+        Assert.Equal(0f, ball.position.y);
+        Assert.True(dust.isPlaying);
+        dust.Stop();
+        FlyThrough(player.transform);
+        Engine.Run(1f);
+        Assert.False(dust.isPlaying);
+        falling.gameObject.SetActive(false);
+        falling.gameObject.SetActive(true);
+        Assert.Equal(700f, ball.localPosition.y);
+        FlyThrough(player.transform);
+        Engine.Run(1f);
+        Assert.Equal(0f, ball.position.y);
+
+        var (rolling, sphere, _) = TriggerObstacle<TiltingSphere>();
+        Object.Destroy(falling.gameObject);
+        FlyThrough(player.transform);
+        Engine.Run(0.5f);
+        Assert.NotEqual(0f, sphere.position.x);
+        sphere.DOKill();
+        rolling.gameObject.SetActive(false);
+        sphere.position = Vector3.zero;
+        rolling.gameObject.SetActive(true);
+        FlyThrough(player.transform);
+        Engine.Run(0.5f);
+        Assert.NotEqual(0f, sphere.position.x);
     }
 
     [Fact]
@@ -343,12 +427,42 @@ public class StandaloneTests : EngineTest
         Assert.InRange(box.transform.position.z - ship.position.z, 900, 1620);
         Assert.True(box.transform.GetChild(0).gameObject.activeSelf);
 
+        // A box of every shape: a rectangle sets up, and a mixed one draws a box or a cone at each spawn.
+        Box Shapes()
+        {
+            var shapes = Go("Shapes").AddComponent<Box>();
+            foreach (var shape in new[] { "Box", "Cone", "Sphere", "Rectangle", "Cylinder" }) Go(shape, shapes.transform).SetActive(false);
+            Go("Pivot", shapes.transform.GetChild(3));
+            return shapes;
+        }
+        var rectangle = Shapes();
+        rectangle.Initialize(ship, BoxType.Default, ObstacleType.Rectangle, 200);
+        Assert.Equal(-5, rectangle.transform.position.y);
+        Random.InitState(5);
+        var mixed = Shapes();
+        mixed.Initialize(ship, BoxType.Default, ObstacleType.Combination1, 200);
+        Messenger.Send(GameEventTags.STOPOBJECTRESPAWN, false);
+        var drawn = Enumerable.Range(0, 12).Select(_ =>
+        {
+            ship.position = mixed.transform.position + new Vector3(0, 0, 1000);
+            Engine.Step();
+            return Enumerable.Range(0, 5).Single(i => mixed.transform.GetChild(i).gameObject.activeSelf);
+        }).Distinct().OrderBy(i => i);
+        Assert.Equal(new[] { 0, 1 }, drawn);
+
         var boxes = Go("Boxes", null, typeof(BoxModel), typeof(BoxView), typeof(BoxController));
         var model = boxes.GetComponent<BoxModel>();
         var view = boxes.GetComponent<BoxView>();
         model.type = BoxType.Growing;
         view.Initialize(model, ship);
         Assert.Equal(BoxType.Default, model.type);
+        Assert.Equal(200f, model.obstacleRadius);
+        var entry = Go("Entry");
+        entry.SetActive(false);
+        model.obstacleEntryList.Add(entry);
+        view.PlaceEntryPoint(ship, 100, true);
+        Assert.True(entry.activeSelf);
+        Assert.Equal(ship.position.z + 700, entry.transform.position.z);
         view.exitPoint = Go("ExitPoint");
         Go("Left", view.exitPoint.transform);
         Go("Right", view.exitPoint.transform);
