@@ -91,7 +91,7 @@ public class Box : MonoBehaviour
     void OnChangeObjectRadius(params System.Object[] args)
     {
         normalRadius = (float)args[0];
-        rectangleRadius = normalRadius + 5;
+        rectangleRadius = normalRadius + 100;
     }
 
 
@@ -114,6 +114,7 @@ public class Box : MonoBehaviour
     void SpawnObstacle()
     {
         box.DOKill(true);
+        box.DOKill(); // completing the cylinder's scale loop starts its next step
         UpdateObstacleType();
         
         position = shipTransform.position + shipTransform.forward * Random.Range(zoffset, zoffset * 1.8f);

@@ -18,11 +18,11 @@ public class GridOverlay : MonoBehaviour {
         lineMaterial.SetPass(0);
         GL.Begin(GL.LINES);
         GL.Color(this.mainColor);
-        for (float z = -gridSizeZ; z < gridSizeZ; z++) {
+        for (float z = -gridSizeZ; z <= gridSizeZ; z++) {
             GL.Vertex3(-gridSizeX * smallStep, 0, z * smallStep);
             GL.Vertex3(gridSizeX * smallStep, 0, z * smallStep);
         }
-        for (float x = -gridSizeX; x < gridSizeX; x++) {
+        for (float x = -gridSizeX; x <= gridSizeX; x++) {
             GL.Vertex3(x * smallStep, 0, -gridSizeZ * smallStep);
             GL.Vertex3(x * smallStep, 0, gridSizeZ * smallStep);
         }

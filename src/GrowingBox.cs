@@ -22,6 +22,7 @@ public class GrowingBox : GrowingObstacle
 
     protected override bool Animate()
     {
+        if (!base.Animate()) return false;
         anim = DOTween.Sequence();
         anim.Append(obstacle.DOScaleY(defaultScale.y, time).SetEase(Ease.OutQuad)).AppendInterval(5f).AppendCallback(Reset);
         return true;
@@ -29,6 +30,7 @@ public class GrowingBox : GrowingObstacle
 
     void Reset()
     {
+        growOnce = false;
         Initialize();
         anim.Kill();
     }

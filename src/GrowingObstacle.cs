@@ -37,7 +37,7 @@ public class GrowingObstacle : Obstacle
         {
             return false;
         }
-        // After this, later triggers return false until OnEnable clears the flag.
+        // After this, later triggers return false until OnEnable (or GrowingBox's reset) clears the flag.
         growOnce = true;
         return true;
     }

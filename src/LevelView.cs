@@ -78,7 +78,8 @@ public class LevelView : Bingo.View<SonicSurge>
         obstacleIndex = levelModel.sector - 1;
         SetLevel(levelModel.sector);
 
-        StartCoroutine(ChangeLevelColor());
+        StopCoroutine("ChangeLevelColor");
+        StartCoroutine("ChangeLevelColor");
     }
 
     public void OnChangeLevel()
@@ -113,7 +114,8 @@ public class LevelView : Bingo.View<SonicSurge>
 
             ingameController.DisplaySectorIntro();
 
-            StartCoroutine(ChangeLevelColor());
+            StopCoroutine("ChangeLevelColor");
+            StartCoroutine("ChangeLevelColor");
 
             Messenger.Send(GameEventTags.ONCHANGEPATTERN);
         }

@@ -28,6 +28,7 @@ public class TiltingBox : TiltingObstacle
     }
 
     protected override bool Animate() {
+        if (!base.Animate()) return false;
         float z = (obstacle.localScale.x > 0 ? -90f : 90f);
         Vector3 end = obstacle.eulerAngles;
         end.z = z;
@@ -49,6 +50,7 @@ public class TiltingBox : TiltingObstacle
     }
 
     void Reset() {
+        growOnce = false;
         Initialize();
         anim.Kill();
     }

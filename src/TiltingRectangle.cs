@@ -29,6 +29,7 @@ public class TiltingRectangle : TiltingObstacle {
     }
 
     protected override bool Animate() {
+        if (!base.Animate()) return false;
         anim = DOTween.Sequence();
         anim.Append(
             obstacle.DORotate(new Vector3(0, 90, 0), time)
@@ -43,6 +44,7 @@ public class TiltingRectangle : TiltingObstacle {
     }
 
     void Reset() {
+        growOnce = false;
         Initialize();
         anim.Kill();
     }
