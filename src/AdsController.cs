@@ -1,6 +1,7 @@
 /*
  * Shows ads through the ad network. IncrementCounter counts the screens left (menu, restart),
- * AnyAdsReady asks the network, ShowAds calls back once the ad has been watched to the end.
+ * AnyAdsReady asks the network, ShowAds calls back onDone once the ad has been watched to the end,
+ * else onFailed.
  */
 using System;
 
@@ -18,8 +19,8 @@ public class AdsController : BehaviourSingleton<AdsController>
         return AdNetwork.IsReady();
     }
 
-    public void ShowAds(Action onDone)
+    public void ShowAds(Action onDone, Action onFailed)
     {
-        AdNetwork.Show(watched => { if (watched) onDone(); });
+        AdNetwork.Show(watched => { if (watched) onDone(); else onFailed(); });
     }
 }

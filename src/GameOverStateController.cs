@@ -132,7 +132,7 @@ public class GameOverStateController : StateController<GameOverStateModel, GameO
                 Time.timeScale = 0;
                 BehaviourSingleton<AdsController>.Instance.ShowAds(() => {
                     OnShowAdComplete();
-                });
+                }, OnShowAdFailed);
                 btn.interactable = false;
                 break;
             case "ButtonOrbs":
