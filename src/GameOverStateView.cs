@@ -207,7 +207,7 @@ public class GameOverStateView : StateView {
         ResetGameOverPanel ();
         EnableContinueButtons ();
 
-        if ((!buyOrbsButton.interactable && !watchAdsButton.interactable) || (StateMachineController.current as InGameStateMachineController).inGameStateController.continueCounter > 0) {
+        if ((!buyOrbsButton.interactable && !watchAdsButton.interactable && !freeButton.interactable) || (StateMachineController.current as InGameStateMachineController).inGameStateController.continueCounter > 0) {
             blur.BlurIn (0.3f) 
                 .OnComplete (() => { blur.freeze = true; SetCameraActive (false); Messenger.Send (GameEventTags.SHOWGAMEOVERPANEL); });
 
@@ -253,18 +253,18 @@ public class GameOverStateView : StateView {
 
         if (MonoSingleton<DataController>.Instance.playerData.orbCollected >= 500) {
             buyOrbsButton.interactable = true;
-            buyOrbsButton.GetComponentInChildren<Text> ().color = Color.cyan;
+            buyOrbsButton.GetComponentInChildren<Text> (true).color = Color.cyan;
         } else {
             buyOrbsButton.interactable = false;
-            buyOrbsButton.GetComponentInChildren<Text> ().color = new Color (0f, 0.2f, 0.2f, 1f);
+            buyOrbsButton.GetComponentInChildren<Text> (true).color = new Color (0f, 0.2f, 0.2f, 1f);
         }
 
         if (BehaviourSingleton<AdsController>.Instance.AnyAdsReady ()) {
             watchAdsButton.interactable = true;
-            watchAdsButton.GetComponentInChildren<Text> ().color = Color.cyan;
+            watchAdsButton.GetComponentInChildren<Text> (true).color = Color.cyan;
         } else {
             watchAdsButton.interactable = false;
-            watchAdsButton.GetComponentInChildren<Text> ().color = new Color (0f, 0.2f, 0.2f, 1f);
+            watchAdsButton.GetComponentInChildren<Text> (true).color = new Color (0f, 0.2f, 0.2f, 1f);
         }
 
         if (GameManager.hasFreeBonus) {
@@ -278,6 +278,8 @@ public class GameOverStateView : StateView {
 
             freeButton.interactable = false;
             freeButton.gameObject.SetActive (false);
+            buyOrbsButton.gameObject.SetActive (true);
+            watchAdsButton.gameObject.SetActive (true);
         }
     }
 

@@ -138,6 +138,27 @@ public class EndTests : GameTest
     }
 
     [Fact]
+    public void TheFreeContinueOfASundayHidesTheOrbAndAdButtonsOnlyThatDay()
+    {
+        TimeManager.hasServerTime = true;
+        TimeManager.serverStartupTime = new DateTimeOffset(2026, 12, 20, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
+        Play();
+        EndRun(() =>
+        {
+            Assert.True(Layout.Find("ContinuePanel/ButtonFree").activeSelf);
+            Assert.False(Layout.Find("ContinuePanel/ButtonAds").activeSelf);
+        });
+        Click("ImageBoxPanel/ButtonRestart");
+        Engine.Run(1.5f);
+        TimeManager.serverStartupTime += 86400;
+        Play(false);
+        CrashToContinue();
+        Assert.False(Layout.Find("ContinuePanel/ButtonFree").activeSelf);
+        Assert.True(Layout.Find("ContinuePanel/ButtonAds").activeSelf);
+        Assert.True(Layout.Find("ContinuePanel/ButtonOrbs").activeSelf);
+    }
+
+    [Fact]
     public void TheEndOfARunShowsTheResultsSavesTheBestsAndProgressesTheMissions()
     {
         var missions = MonoSingleton<MissionManager>.Instance.GetDailyMissions()

@@ -39,10 +39,11 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         Engine.Reset();
-        // The game keeps these in statics that a fresh start of the app has at 0 (tap control).
+        // The game keeps these in statics that a fresh start of the app has at 0 (tap control, no server time).
         GameManager.donateIndex = 0;
         GameManager.jumpPowerUpCount = 0;
         SettingsController.UpdateControlMethod(true);
+        TimeManager.hasServerTime = false;
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
     }
 }
