@@ -433,7 +433,7 @@ public class InGameStateView : StateView
         enemyScoreText.Add(txt);
 
         Sequence seq = DOTween.Sequence();
-        seq.Append(txt.rectTransform.DOLocalMoveY(position.y + Random.Range(40, 70), 0.5f))
+        seq.Append(txt.rectTransform.DOAnchorPos(txt.rectTransform.anchoredPosition + new Vector2(0, Random.Range(40, 70)), 0.5f))
             .Join(txt.DOFade(1, 0.2f))
             .Insert(0.45f, txt.DOFade(0, 0.2f)).Append(txt.rectTransform.DOLocalMoveY(0, 0))
             .AppendCallback(() =>

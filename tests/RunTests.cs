@@ -158,6 +158,19 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void AKillsScorePopUpRisesFromTheEnemysPlaceOnTheScreen()
+    {
+        var run = Play();
+        var at = Ship.position + Vector3.forward * 400f;
+        var label = Label("enemyScoreText").rectTransform;
+        var start = run.inGameStateController.view.FollowPosition(at);
+        Messenger.Send(GameEventTags.UPDATEKILLEDENEMY, at);
+        Engine.Run(0.55f);
+        Assert.Equal(start.x, label.anchoredPosition.x, 1);
+        Assert.InRange(label.anchoredPosition.y - start.y, 40f, 70f);
+    }
+
+    [Fact]
     public void ASecondRunStartsFromANoughtScoreAndNearMissCount()
     {
         Play();
