@@ -101,7 +101,7 @@ public class EnemyController : Controller<SonicSurge, EnemyModel, EnemyView>
         {
             hasSpawn = false;
 
-			yield return new WaitForSeconds(UnityEngine.Random.Range(3, 4));
+			yield return new WaitForSeconds(UnityEngine.Random.Range(3f, 4f));
 
             if (!hasSpawn)
             {
@@ -117,7 +117,7 @@ public class EnemyController : Controller<SonicSurge, EnemyModel, EnemyView>
         if ((this.enemyCount + count) > this.maxEnemyPerSector)
             return;
 
-        if ((this.activeEnemyCount + count) >= this.maxActiveEnemy)
+        if ((this.activeEnemyCount + count) > this.maxActiveEnemy)
             return;
 
         GameManager.enemyCount += count;
@@ -128,7 +128,13 @@ public class EnemyController : Controller<SonicSurge, EnemyModel, EnemyView>
             Enemy tempEnemy = this.model.enemyList[0];
 
             if (tempEnemy.enemyMesh.activeSelf == true && tempEnemy.gameObject.activeSelf == true) //the first enemy in the list should be non active, dunno why the 1st enemy is in active so put it in the last of the list. Test for spawmmer
+            {
+                GameManager.enemyCount--;
+                this.enemyCount--;
+                this.model.enemyList.RemoveAt(0);
+                this.model.enemyList.Add(tempEnemy);
                 continue;
+            }
 
             tempEnemy.gameObject.SetActive(true);
             tempEnemy.Initialize(this.shipTransform, this.deathTime, currentSector);
