@@ -82,7 +82,7 @@ public class PauseStateView : Bingo.Talrorex.StateView
 
     public void StartCountDown(TweenCallback callback)
     {
-        Sequence seq = DOTween.Sequence();
+        seq = DOTween.Sequence();
 
         seq.Append(canvasGroup.DOFade(0, 0.3f));
         seq.Append(textCount.DOFade(1, 0.4f));
