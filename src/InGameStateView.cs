@@ -283,7 +283,7 @@ public class InGameStateView : StateView
     {
         if (enemyScoreText.Count > 0)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < enemyScoreText.Count; i++)
                 enemyScoreText[i].CrossFadeAlpha(0, 0, false);
         }
         else
@@ -871,6 +871,8 @@ public class InGameStateView : StateView
                 }
                 else
                 {
+                    if (MonoSingleton<QuestManager>.Instance.powerQuestFinished == 0)
+                        txtjumpCount.text = string.Format("x{0}", ++GameManager.jumpPowerUpCount);
                     return;
                 }
 
