@@ -92,7 +92,7 @@ public class Projectile : EMonoBehaviour
 
     public void FireMissile(Transform enemyTransform, Transform shipTransform, Transform parent)
     {
-        if (enemyTransform.gameObject.activeSelf == false) return;
+        if (enemyTransform.gameObject.activeSelf == false) { Destruct(); return; }
         collider.enabled = true;
         fireMissile = true;
 
