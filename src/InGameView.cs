@@ -74,12 +74,13 @@ public class InGameView : BasicView
     {
         powerupInfo.SetActive(true);
         txtpowerupType.text = powerupType;
+        StopAllCoroutines();
         StartCoroutine(StartTimer(duration));
     }
 
     /// <summary>
-    /// Counts down once per frame, shown with two decimals, then hides the panel. Overlapping calls
-    /// each run their own countdown on the same text.
+    /// Counts down once per frame, shown with two decimals, then hides the panel. A new call stops
+    /// the earlier countdown.
     /// </summary>
     IEnumerator StartTimer(float duration)
     {

@@ -38,6 +38,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => Engine.StartRoutine(this, Engine.Call(this, methodName) as IEnumerator, methodName);
         public void StopCoroutine(string methodName) => Engine.StopRoutines(this, methodName);
+        public void StopAllCoroutines() => Engine.StopRoutines(this, null);
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.now + time));
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.mb == this && i.method == methodName);
     }
