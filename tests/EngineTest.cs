@@ -44,6 +44,7 @@ public abstract class EngineTest : IDisposable
         GameManager.jumpPowerUpCount = 0;
         SettingsController.UpdateControlMethod(true);
         TimeManager.hasServerTime = false;
+        TimeManager.serverStartupTime = 0;
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
     }
 }
