@@ -63,7 +63,8 @@ public class Quest : MonoBehaviour
 
         if (questFunctionDictionary.ContainsKey(id))
         {
-            questFunctionDictionary[id].Abort(true);
+            // Only the callback goes: the check stays for the quest's next run.
+            questFunctionDictionary[id].OnComplete(null);
         }
     }
 
@@ -202,7 +203,7 @@ public class Quest : MonoBehaviour
 
     private RepeatingAssert.AssertInfo FinshedQuintaKill(int kills)
     {
-        return repeatingAssert.AssertUntil(() => GameManager.kills == kills);
+        return repeatingAssert.AssertUntil(() => GameManager.kills >= kills);
     }
 
     private RepeatingAssert.AssertInfo FinshedThreeTimer(int kills, float time)

@@ -138,7 +138,7 @@ public class QuestInfoElement : MonoBehaviour
 
     void SetQuestLineGuide(int index, int finished, string direction)
     {
-        if (finished == 0)
+        if (finished == 0 && direction != string.Empty)
             SetRectWidth(questArray[index].transform.Find(direction).GetComponent<RectTransform>(), GetLineWidth(direction));
     }
 

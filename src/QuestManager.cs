@@ -96,15 +96,15 @@ public class QuestManager : MonoSingleton<QuestManager>
 
         if (!PlayerPrefs.HasKey("MasteryQuestFinished"))
             PlayerPrefs.SetInt("MasteryQuestFinished", _masteryQuestFinished);
-        _currentQuestTypeIndex = PlayerPrefs.GetInt("MasteryQuestFinished");
+        _masteryQuestFinished = PlayerPrefs.GetInt("MasteryQuestFinished");
 
         if (!PlayerPrefs.HasKey("PowerQuestFinished"))
-            PlayerPrefs.SetInt("PowerQuestFinished", _currentQuestTypeIndex);
-        _currentQuestTypeIndex = PlayerPrefs.GetInt("PowerQuestFinished");
+            PlayerPrefs.SetInt("PowerQuestFinished", _powerQuestFinished);
+        _powerQuestFinished = PlayerPrefs.GetInt("PowerQuestFinished");
 
         if (!PlayerPrefs.HasKey("DestructionQuestFinished"))
-            PlayerPrefs.SetInt("DestructionQuestFinished", _currentQuestTypeIndex);
-        _currentQuestTypeIndex = PlayerPrefs.GetInt("DestructionQuestFinished");
+            PlayerPrefs.SetInt("DestructionQuestFinished", _destructionQuestFinished);
+        _destructionQuestFinished = PlayerPrefs.GetInt("DestructionQuestFinished");
 
         CheckReward();
     }

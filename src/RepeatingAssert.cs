@@ -102,10 +102,10 @@ public class RepeatingAssert
             if (complete)
             {
                 if (onComplete != null)
-                    onComplete = null;
-
-                markDelete = false;
+                    onComplete();
             }
+
+            markDelete = true;
         }
     }
 }

@@ -134,6 +134,21 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
+    public void AnAbortedAssertIsDroppedAndCompletesOnlyWhenAsked()
+    {
+        int done = 0;
+        var ra = new RepeatingAssert();
+        ra.AssertUntil(() => true).OnComplete(() => done++);
+        ra.AssertUntil(() => true).OnComplete(() => done += 10);
+        ra.assertInfoList[0].Abort();
+        ra.assertInfoList[1].Abort(true);
+        Assert.Equal(10, done);
+        ra.Update();
+        Assert.Equal(10, done);
+        Assert.Empty(ra.assertInfoList);
+    }
+
+    [Fact]
     public void YieldersShareInstancesThatWaitInScaledTime()
     {
         Assert.Same(Yielders.Get(0.5f), Yielders.Get(0.5f));
