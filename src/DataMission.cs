@@ -44,7 +44,7 @@ public class DataMission
     /// Saves only when a stored record already exists under this mission's name.
     /// </summary>
     public void Save(){
-        bool hasdata = DataHandler.Load<MissionData>(data, "Mission" + id );
+        bool hasdata = PlayerPrefs.HasKey("Mission" + id);
         if(hasdata){
             DataHandler.Save<MissionData>(data);
         }

@@ -88,6 +88,7 @@ public class LeaderBoardManager : MonoSingleton<LeaderBoardManager>
             LeaderBoardData leaderboardplayer = new LeaderBoardData(name, score, isplayer);
             leaderBoardList.Add(leaderboardplayer);
         }
+        leaderBoardList = leaderBoardList.OrderByDescending(c => c.scoreDistance).ToList();
     }
 
     public string DetermineRank(float score)

@@ -2,9 +2,9 @@
  * Keeps the mission catalog and the daily set of missions. On Awake it reads mission rows from a
  * text resource, builds a DataMission for each row, which loads or creates that mission's saved
  * record, and groups the missions by type. It then restores the daily set from missions flagged
- * current. If none is flagged, it flags and takes one unfinished mission from each of three
- * shuffled types. Gameplay reports progress through CheckMissionCompletion, which adds to matching
- * daily missions and saves after every change.
+ * current. If none is flagged, it flags and takes one unfinished mission from each of the first
+ * three shuffled types that still have one. Gameplay reports progress through
+ * CheckMissionCompletion, which adds to matching daily missions and saves after every change.
  */
 using System.Collections.Generic;
 using Bingo.Talrorex;
@@ -85,16 +85,16 @@ public class MissionManager :MonoSingleton<MissionManager>
            }
        }
        
-       // No mission was flagged current, so shuffle the type values and take the first three.
-       // GetMission returns null when a type has no unfinished, non-current mission, and that null
-       // is added as it is.
+       // No mission was flagged current, so shuffle the type values and take the first three that
+       // still have a mission. GetMission returns null when a type has no unfinished, non-current
+       // mission; that type is passed over for the next one.
        if(dailyMission.Count <=0){
             int[] preAssignedMission = ShuffleInt(missionCount);
-            for (int i = 0; i < maxMission; i++)
+            for (int i = 0; i < preAssignedMission.Length && dailyMission.Count < maxMission; i++)
             {
             MissionType type = (MissionType)preAssignedMission[i];
             DataMission mission = GetMission(type);
-            dailyMission.Add(mission);
+            if(mission != null) dailyMission.Add(mission);
             }
        }
     }
@@ -233,8 +233,8 @@ public class MissionManager :MonoSingleton<MissionManager>
     /// <summary>
     /// Moves a window inward from both ends. Each pass swaps a random element from the first last
     /// slots into slot last-1. For six entries that is three passes, filling slots 5, 4 and 3 with
-    /// random picks. Slots 0 to 2, which SetDailyMission reads, hold what the swaps left there. The
-    /// array is changed in place.
+    /// random picks. Slots 0 to 2, which SetDailyMission reads first, hold what the swaps left
+    /// there. The array is changed in place.
     /// </summary>
     private int[] ShuffleInt(int[] array)
     {

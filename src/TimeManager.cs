@@ -45,7 +45,8 @@ public class TimeManager {
 	{
 		get
 		{ 
-			return CurrentSeconds > WorldExpirySeconds;
+			// The world is the one of the start's day; it is old once that day has ended.
+			return CurrentSeconds > 86400L * ((serverStartupTime / 86400) + 1L);
 		}
 	}
 

@@ -183,6 +183,9 @@ public class MenuTests : EngineTest
         Assert.Equal("PATH OF MASTERY", Text("CurrentQuest/TextPath"));
         var quests = MonoSingleton<QuestManager>.Instance;
         quests.PlayCurrentQuest();
+        quests.StopCurrentQuest();
+        Assert.Equal(1, Record<MissionData>("Quest0").isFinished);
+        quests.PlayCurrentQuest();
         GameManager.distance = 5000;
         Engine.Step(10);
         Assert.Equal(0, Record<MissionData>("Quest0").isFinished);
@@ -206,7 +209,10 @@ public class MenuTests : EngineTest
     {
         EnterMenu();
         var quests = MonoSingleton<QuestManager>.Instance;
+        var last = (RectTransform)Find("QuestPower/Grid/Q6").transform;
+        var size = last.sizeDelta;
         for (int id = 7; id < 14; id++) quests.SetQuestFinished(id);
+        Assert.Equal(size, last.sizeDelta);
         Assert.Equal(1, quests.powerQuestFinished);
         Click("CurrentQuest");
         Engine.Run(1.5f);
@@ -215,6 +221,24 @@ public class MenuTests : EngineTest
         Assert.Equal("You've unlocked the Jump Power-Up", Text("TextRewardNotifier"));
         Assert.Equal(0, quests.powerQuestFinished);
         Assert.Equal("7/7", Text("QuestPower/TextQuestCount"));
+    }
+
+    [Fact]
+    public void AKillQuestCompletesWhenTheKillsPassItsCountBetweenChecks()
+    {
+        EnterMenu();
+        var quests = MonoSingleton<QuestManager>.Instance;
+        quests.SetQuestFinished(14);
+        Click("CurrentQuest");
+        Engine.Run(1.5f);
+        Click("QuestDestruction/ButtonSelect");
+        Engine.Run(1.5f);
+        Assert.Equal(15, quests.questID);
+        quests.PlayCurrentQuest();
+        GameManager.kills = 6;
+        Engine.Step(10);
+        GameManager.kills = 0;
+        Assert.Equal(0, Record<MissionData>("Quest15").isFinished);
     }
 
     [Fact]
@@ -230,6 +254,21 @@ public class MenuTests : EngineTest
         MonoSingleton<MissionManager>.Instance.CheckMissionCompletion(missions[0].type, missions[0].target);
         Assert.Equal(1, Record<MissionData>("Mission" + missions[0].id).isFinished);
         Assert.Equal(12 - 3, Find("PendingMissionsList/Content").GetComponentsInChildren<MissionElement>().Length);
+        missions[1].data.progress = 1;
+        missions[1].Save();
+        Assert.Equal(1f, Record<MissionData>("Mission" + missions[1].id).progress);
+    }
+
+    [Fact]
+    public void ANewDaysMissionsComeOnlyFromTypesWithMissionsLeft()
+    {
+        for (int id = 0; id < 6; id++) DataHandler.Save(new MissionData { name = "Mission" + id, isFinished = 1 });
+        EnterMenu();
+        for (int day = 0; day < 10; day++)
+        {
+            Bingo.Messenger.Send(GameEventTags.GETDAILYREWARD, 1);
+            Assert.Equal(3, MonoSingleton<MissionManager>.Instance.GetDailyMissions().Count(m => m != null && m.data.isFinished == 0));
+        }
     }
 
     [Fact]
@@ -249,6 +288,16 @@ public class MenuTests : EngineTest
         Assert.Equal(1, Record<DailyRewardData>("DailyReward0").isClaimed);
         Click("Day1");
         Assert.Equal(50f, Player.orbCollected);
+    }
+
+    [Fact]
+    public void InTheLastHourTheRewardTimerShowsMinutesAndSeconds()
+    {
+        PlayerPrefs.SetString("DailyRewardTimestamp", DateTime.Now.AddMinutes(-1410).ToString());
+        EnterMenu();
+        Click("ButtonRewards");
+        Engine.Run(0.5f);
+        Assert.StartsWith("29MIN ", Text("TextTimer"));
     }
 
     [Fact]
@@ -282,6 +331,19 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
+    public void TheWorldIsOldOnceTheDayItStartedOnHasEnded()
+    {
+        Assert.False(TimeManager.IsWorldOld);
+        TimeManager.serverStartupTime = 86399;
+        try
+        {
+            Engine.Run(2.5f);
+            Assert.True(TimeManager.IsWorldOld);
+        }
+        finally { TimeManager.serverStartupTime = 0; }
+    }
+
+    [Fact]
     public void LeaderboardRowsAreFilledAndTheTabsSwitch()
     {
         EnterMenu();
@@ -294,6 +356,11 @@ public class MenuTests : EngineTest
         Click("LBGlobal");
         Engine.Run(0.7f);
         Assert.Equal((1f, 0f), (Alpha("Global"), Alpha("Friends")));
+        var board = MonoSingleton<LeaderBoardManager>.Instance;
+        board.AddPlayerToLeaderBoard("Pilot", 70000, true);
+        Assert.Equal(3, board.GetPlayerRank);
+        board.AddPlayerToLeaderBoard("Pilot", 90000, true);
+        Assert.Equal(1, board.GetPlayerRank);
     }
 
     [Fact]
