@@ -51,6 +51,7 @@ public class LoadingView : StateView
 	{
 		canvas.enabled = true;
 		fadeSeq.Kill();
+		hide.Kill();
 		float delay = ((alphaValue != 0f) ? 0f : 0.3f);
 		Vector2 vector = ((alphaValue != 0f) ? Vector2.zero : topLinePos);
 		DOTween.defaultTimeScaleIndependent = true;

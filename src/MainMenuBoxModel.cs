@@ -50,6 +50,7 @@ public class MainMenuBoxModel : Model
                 _obstacleList.Add(ob);
             }
 
+            ship.DOMoveY(5.25f, 1).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
             isInitialized = true;
         }
         else
@@ -71,7 +72,5 @@ public class MainMenuBoxModel : Model
                 }
             }
         }
-
-        ship.DOMoveY(5.25f, 1).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
     }
 }

@@ -431,6 +431,14 @@ public class MainMenuUIView : EMonoBehaviour
     settingsEnableRecordingToggle.onValueChanged.RemoveAllListeners();
     rewardsButton.onClick.RemoveAllListeners();
     rewardsCloseButton.onClick.RemoveAllListeners();
+    shipSelectionButton.onClick.RemoveAllListeners();
+    shipSelectionCloseButton.onClick.RemoveAllListeners();
+    profileButton.onClick.RemoveAllListeners();
+    profileCloseButton.onClick.RemoveAllListeners();
+    worldButton.onClick.RemoveAllListeners();
+    worldCloseButton.onClick.RemoveAllListeners();
+    donateButton.onClick.RemoveAllListeners();
+    donateCloseButton.onClick.RemoveAllListeners();
     buttons["LBGlobal"].onClick.RemoveAllListeners();
     buttons["LBFriends"].onClick.RemoveAllListeners();
     donateButton01.onClick.RemoveAllListeners();
@@ -1336,7 +1344,7 @@ public class MainMenuUIView : EMonoBehaviour
     System.TimeSpan time = new System.TimeSpan(seconds);
     if (worldTimerText.IsActive())
     {
-        string timeStr = seconds > 360000L ? string.Format("{0}H {1}MIN", time.Hours, time.Minutes) : string.Format("{0}MIN {1}SEC", time.Minutes, time.Seconds);
+        string timeStr = seconds >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN", time.Hours, time.Minutes) : string.Format("{0}MIN {1}SEC", time.Minutes, time.Seconds);
         worldTimerText.text = timeStr;
         expandedWorldTimerText.text = timeStr;
         SetWorldSlider(TimeManager.CurrentDayNumber, seconds / System.TimeSpan.TicksPerSecond);
