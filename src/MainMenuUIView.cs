@@ -1144,7 +1144,7 @@ public class MainMenuUIView : EMonoBehaviour
 
   public void UpdateCurrentMissionUI(DataMission[] missionData, bool isExpandedView = false)
   {
-    for (int i = 0; i < missions.Length; i++)
+    for (int i = 0; i < missions.Length && i < missionData.Length; i++)
     {
       SetMission(i, missionData[i], isExpandedView);
     }

@@ -269,6 +269,9 @@ public class MenuTests : EngineTest
             Bingo.Messenger.Send(GameEventTags.GETDAILYREWARD, 1);
             Assert.Equal(3, MonoSingleton<MissionManager>.Instance.GetDailyMissions().Count(m => m != null && m.data.isFinished == 0));
         }
+        foreach (var m in MonoSingleton<MissionManager>.Instance.AllMissionList.Where(m => m.id < 8)) m.data.isFinished = 1;
+        Bingo.Messenger.Send(GameEventTags.GETDAILYREWARD, 1);
+        Assert.Equal(2, MonoSingleton<MissionManager>.Instance.GetDailyMissions().Count);
     }
 
     [Fact]
