@@ -54,12 +54,12 @@ public class RewardElement : MonoBehaviour {
         }
     }
 
-    public void SetTimer(long ticks)
+    public void SetTimer(long seconds)
     {
-        System.TimeSpan t = new System.TimeSpan(ticks);
+        System.TimeSpan t = new System.TimeSpan(seconds);
         if (textTimer.IsActive())
         {
-            var text = ticks >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN",t.Hours, t.Minutes) : string.Format("{0}MIN {1}SEC",t.Minutes, t.Seconds);
+            var text = seconds >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN",t.Hours, t.Minutes) : string.Format("{0}MIN {1}SEC",t.Minutes, t.Seconds);
             textTimer.text = text;   
         }
     }
