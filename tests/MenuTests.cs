@@ -338,12 +338,8 @@ public class MenuTests : EngineTest
     {
         Assert.False(TimeManager.IsWorldOld);
         TimeManager.serverStartupTime = 86399;
-        try
-        {
-            Engine.Run(2.5f);
-            Assert.True(TimeManager.IsWorldOld);
-        }
-        finally { TimeManager.serverStartupTime = 0; }
+        Engine.Run(2.5f);
+        Assert.True(TimeManager.IsWorldOld);
     }
 
     [Fact]
