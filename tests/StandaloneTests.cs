@@ -257,7 +257,8 @@ public class StandaloneTests : EngineTest
         return ship.AddComponent<ReplayShipController>();
     }
 
-    static (GhostController, ReplayShipController, ReplayShipController, ReplayRecorder) GhostRig()
+    // The ghost controller with its two ships and recorders, its last-run recorder recording a runner.
+    static (GhostController, ReplayShipController, ReplayShipController, ReplayRecorder, Transform) GhostRig()
     {
         var ghosts = Add<GhostController>("GhostController");
         var last = GhostShip(ghosts.transform, "LastRunShip");
@@ -265,18 +266,17 @@ public class StandaloneTests : EngineTest
         var recorder = Add<ReplayRecorder>("ReplayLastRunRecorder", ghosts.transform);
         Go("ReplayBestRunRecorder", ghosts.transform, typeof(ReplayRecorder));
         ghosts.Initialize(null, null);
-        return (ghosts, last, best, recorder);
+        var runner = Go("Runner").transform;
+        recorder.AddActor("ShipR", runner);
+        recorder.StartRecording();
+        runner.position = new Vector3(3, 0, 50);
+        return (ghosts, last, best, recorder, runner);
     }
 
     [Fact]
     public void GhostControllerPlaysBackOnItsShipsStopsRecordingOnPauseAndParksThem()
     {
-        var (ghosts, last, best, recorder) = GhostRig();
-
-        var runner = Go("Runner").transform;
-        recorder.AddActor("ShipR", runner);
-        recorder.StartRecording();
-        runner.position = new Vector3(3, 0, 50);
+        var (ghosts, last, best, recorder, runner) = GhostRig();
         Engine.Step();
         Messenger.Send(RecordEvent.PAUSERECORD);
         Assert.False(recorder.IsRecording);
@@ -294,11 +294,7 @@ public class StandaloneTests : EngineTest
     [Fact]
     public void GhostControllerLoadsTheBestRunSavedWithTheWorldSeed()
     {
-        var (ghosts, _, _, recorder) = GhostRig();
-        var runner = Go("Runner").transform;
-        recorder.AddActor("ShipR", runner);
-        recorder.StartRecording();
-        runner.position = new Vector3(3, 0, 50);
+        var (ghosts, _, _, recorder, _) = GhostRig();
         Engine.Step(3);
         var film = recorder.StopRecording();
         PlayerPrefs.SetString("WorldSeed", "12345");
