@@ -63,8 +63,8 @@ public class DailyRewardManager : MonoSingleton<DailyRewardManager>
 
     private void Awake()
     {
-        dailyDataArray = new DailyRewardData[7];
-        for (int i = 0; i < 7; i++)
+        dailyDataArray = new DailyRewardData[MAXDAYS];
+        for (int i = 0; i < MAXDAYS; i++)
         {
             DailyRewardData data = new DailyRewardData();
             string saveName = "DailyReward" + i;
@@ -196,9 +196,9 @@ public class DailyRewardManager : MonoSingleton<DailyRewardManager>
         long ticks = GetDailyRewardTimeRemainingTicks();
         if (ticks >= 0)
         {
-            DateTime text = new DateTime(ticks);
+            DateTime time = new DateTime(ticks);
             string format = "{0:mm:ss}";
-            return string.Format(format, text);
+            return string.Format(format, time);
         }
         else
             return "0:00:00";
