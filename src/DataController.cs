@@ -7,10 +7,6 @@ public class DataController : MonoSingleton<DataController>
     private PlayerData _playerData;
     private DonateData _donateData;
 
-    public DataController()
-    {
-    }
-
     public LevelData levelData
     {
         get
@@ -42,8 +38,8 @@ public class DataController : MonoSingleton<DataController>
         this._donateData = new DonateData();
 
         // load 
-        bool loaded_1 = DataHandler.Load<LevelData>(this._levelData, "Level");
-        if (!loaded_1)
+        bool levelLoaded = DataHandler.Load<LevelData>(this._levelData, "Level");
+        if (!levelLoaded)
         {
             this._levelData = new LevelData();
             this._levelData.name = "Level";
@@ -57,8 +53,8 @@ public class DataController : MonoSingleton<DataController>
             
         }
 
-        bool loaded_2 = DataHandler.Load<PlayerData>(this._playerData, "Player");
-        if (!loaded_2)
+        bool playerLoaded = DataHandler.Load<PlayerData>(this._playerData, "Player");
+        if (!playerLoaded)
         {
             this._playerData = new PlayerData();
             this._playerData.name = "Player";
@@ -77,11 +73,11 @@ public class DataController : MonoSingleton<DataController>
             this._playerData.invincibleDuration = 3f;
             this._playerData.totalJumps = 0;
             this._playerData.shipIndex = 0;
-            Bingo.Talrorex.DataHandler.Save<PlayerData>(this._playerData);
+            DataHandler.Save<PlayerData>(this._playerData);
         }
 
-        bool loaded_3 = DataHandler.Load<DonateData>(this._donateData, "Donate");
-        if (!loaded_3)
+        bool donateLoaded = DataHandler.Load<DonateData>(this._donateData, "Donate");
+        if (!donateLoaded)
         { 
             this._donateData = new DonateData();
             this._donateData.name = "Donate";
@@ -96,9 +92,9 @@ public class DataController : MonoSingleton<DataController>
 
     public void Save()
     {
-        Bingo.Talrorex.DataHandler.Save<LevelData>(this._levelData);
-        Bingo.Talrorex.DataHandler.Save<PlayerData>(this._playerData);
-        Bingo.Talrorex.DataHandler.Save<DonateData>(this._donateData);
+        DataHandler.Save<LevelData>(this._levelData);
+        DataHandler.Save<PlayerData>(this._playerData);
+        DataHandler.Save<DonateData>(this._donateData);
     }
 
     public void ResetLevelData()
