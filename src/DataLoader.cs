@@ -14,15 +14,15 @@ public class DataLoader
     private List<string[]> filterDataList;
 
     //------------------------
-    public DataLoader(TextAsset dataPath)
+    public DataLoader(TextAsset textAsset)
     {
         datalist = new List<string[]>();
         singleDatalist = new List<string>();
         filterDataList = new List<string[]>();
 
         //Load The Data
-        LoadTextData(dataPath);
-        LoadSingleTextData(dataPath);
+        LoadTextData(textAsset);
+        LoadSingleTextData(textAsset);
     }
 
     //------------------------
@@ -86,7 +86,7 @@ public class DataLoader
         for (int i = 0; i < list.Count; i++)
         {
             // Add matching rows to the list
-            if (list[i][0].Length > 0 && list[i][0].ToString().Remove(list[i][0].ToString().Length - 1) == val.ToString())
+            if (list[i][0].Length > 0 && list[i][0].Remove(list[i][0].Length - 1) == val.ToString())
             {
                 filterDataList.Add(list[i]);
                 count++;
