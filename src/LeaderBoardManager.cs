@@ -21,7 +21,7 @@ public class LeaderBoardManager : MonoSingleton<LeaderBoardManager>
     {
         dataLoader = new DataLoader(Resources.Load("Data/LeaderBoardData") as TextAsset);
 
-        LoadDataMissionToList();
+        LoadLeaderBoardDataToList();
     }
 
     private void Start()
@@ -29,12 +29,12 @@ public class LeaderBoardManager : MonoSingleton<LeaderBoardManager>
 
     }
 
-    private void LoadDataMissionToList()
+    private void LoadLeaderBoardDataToList()
     {
         for (int i = 0; i < dataLoader.GetDataList.Count; i++)
         {
             string[] datas = dataLoader.GetDataList[i];
-            LeaderBoardData leaderBoard = ParseDataMission(datas);
+            LeaderBoardData leaderBoard = ParseLeaderBoardData(datas);
             leaderBoardList.Add(leaderBoard);
         }
 
@@ -45,7 +45,7 @@ public class LeaderBoardManager : MonoSingleton<LeaderBoardManager>
 
     #endregion
 
-    private LeaderBoardData ParseDataMission(string[] data)
+    private LeaderBoardData ParseLeaderBoardData(string[] data)
     {
         LeaderBoardData leaderBoard = new LeaderBoardData(data[0], float.Parse(data[1]));
         return leaderBoard;
