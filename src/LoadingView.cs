@@ -34,9 +34,9 @@ public class LoadingView : StateView
 	public override void Awake()
 	{
 		base.Awake();
-		imgMovieLineTop = images["MovieLineTop"];
-		imgMovieLineBottom = images["MovieLineBottom"];
-		imgOverlay = images["LoadingOverlay"];
+		imgMovieLineTop = images[stringMovieLineTop];
+		imgMovieLineBottom = images[stringMovieLineBottom];
+		imgOverlay = images[stringOverlay];
 		topLinePos = imgMovieLineTop.rectTransform.anchoredPosition;
 		bottomLinePos = imgMovieLineBottom.rectTransform.anchoredPosition;
 		canvas = GetComponent<Canvas>();
@@ -53,7 +53,7 @@ public class LoadingView : StateView
 		fadeSeq.Kill();
 		hide.Kill();
 		float delay = ((alphaValue != 0f) ? 0f : 0.3f);
-		Vector2 vector = ((alphaValue != 0f) ? Vector2.zero : topLinePos);
+		Vector2 lineTarget = ((alphaValue != 0f) ? Vector2.zero : topLinePos);
 		DOTween.defaultTimeScaleIndependent = true;
 		imgOverlay.raycastTarget = true;
 		callback = ((callback == null) ? new TweenCallback(DisableRaycast) : callback);
@@ -72,7 +72,7 @@ public class LoadingView : StateView
 		}
 		imgColor.a = 0f;
 		imgOverlay.color = imgColor;
-		fadeSeq.Append(imgMovieLineTop.rectTransform.DOAnchorPos(vector, 0.3f)).Join(imgMovieLineBottom.rectTransform.DOAnchorPos(-vector, 0.3f)).Join(imgOverlay.DOFade(alphaValue, time).SetDelay(delay))
+		fadeSeq.Append(imgMovieLineTop.rectTransform.DOAnchorPos(lineTarget, 0.3f)).Join(imgMovieLineBottom.rectTransform.DOAnchorPos(-lineTarget, 0.3f)).Join(imgOverlay.DOFade(alphaValue, time).SetDelay(delay))
 			.AppendInterval(0.5f)
 			.AppendCallback(callback);
 	}
