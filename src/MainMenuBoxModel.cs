@@ -43,7 +43,7 @@ public class MainMenuBoxModel : Model
             cachedObstacleRadius = obstacleRadius;
             for (int i = 0; i < maxBoxCount; i++)
             {
-                GameObject ob = Instantiate(obstacle) as GameObject;
+                GameObject ob = Instantiate(obstacle);
                 ob.transform.SetParent(this.transform);
                 ob.GetComponent<MainBox>().ship = ship;
                 ob.transform.localPosition = new Vector3(0, 0, -2100);
