@@ -45,8 +45,8 @@ public class MainMenuBoxController : Controller
             for (int i = 0; i < 6; i++)
             {
                 GameObject g = boxModel.obstacleList[0];
-                int d = Random.Range(0, 2);
-                g.transform.localPosition = new Vector3((d > 0 ? -1 : 1) * Random.Range(50, 1000), 0, 3000 + Random.Range(-300, 10));
+                int side = Random.Range(0, 2);
+                g.transform.localPosition = new Vector3((side > 0 ? -1 : 1) * Random.Range(50, 1000), 0, 3000 + Random.Range(-300, 10));
                 g.GetComponent<MainBox>().startMove = true;
 
                 g.transform.GetChild(0).gameObject.SetActive(true);
