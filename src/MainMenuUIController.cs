@@ -143,8 +143,8 @@ public class MainMenuUIController : EMonoBehaviour
 
         // The highest score is cut to a long and run through the rank thresholds to get a class
         // letter; for example, 750,000 becomes D.
-        int i = globalLeaderboardHelper.GetRankIndex((long)playerData.highestScore);
-        view.SetPlayerClass(globalLeaderboardHelper.GetClass(i));
+        int rankIndex = globalLeaderboardHelper.GetRankIndex((long)playerData.highestScore);
+        view.SetPlayerClass(globalLeaderboardHelper.GetClass(rankIndex));
         view.SetWorldIndicator(TimeManager.CurrentDayNumber, true);
     }
 
@@ -221,27 +221,27 @@ public class MainMenuUIController : EMonoBehaviour
     /// </summary>
     public void CollectRewards(int index)
     {
-        List<QuestData> temp = questManager.GetDataQuest((QuestType)index);
+        List<QuestData> quests = questManager.GetDataQuest((QuestType)index);
         float orbAmount = 0;
 
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < quests.Count; i++)
         {
-            if (temp[i].data.isFinished == 0 && temp[i].data.progress > 0)
+            if (quests[i].data.isFinished == 0 && quests[i].data.progress > 0)
             {
-                orbAmount += temp[i].data.progress;
-                temp[i].data.progress = 0;
-                DataHandler.Save(temp[i].data);
+                orbAmount += quests[i].data.progress;
+                quests[i].data.progress = 0;
+                DataHandler.Save(quests[i].data);
             }
         }
 
-        // True while the last quest of the type is still unfinished. The list must not be empty,
-        // because its last element is read.
-        bool b = temp[temp.Count - 1].data.isFinished == 0 ? true : false;
+        // True once the last quest of the type is done (a done quest's isFinished is 0). The list
+        // must not be empty, because its last element is read.
+        bool finished = quests[quests.Count - 1].data.isFinished == 0 ? true : false;
 
         dataController.playerData.orbCollected += orbAmount;
         DataHandler.Save(dataController.playerData);
 
-        view.ShowQuestClaimedReward(orbAmount, index, b);
+        view.ShowQuestClaimedReward(orbAmount, index, finished);
         // CheckReward runs after the orbs are saved, and InitializeProfile then redraws the stats
         // with the new orb count.
         questManager.CheckReward();
@@ -262,7 +262,6 @@ public class MainMenuUIController : EMonoBehaviour
         {
             int index = dailyRewardManager.dailyRewardStreak - 1;
             view.UpdateDailyReward(index);
-            DailyRewardData data = dailyRewardManager.GetDailyRewardData(dailyRewardManager.dailyRewardStreak - 1);
         }
     }
 
@@ -279,9 +278,8 @@ public class MainMenuUIController : EMonoBehaviour
         InitializeCurrentMissions();
     }
 
-    public void ClaimReward(int idx)
+    public void ClaimReward(int index)
     {
-        int index = idx;
         DailyRewardData data = dailyRewardManager.GetDailyRewardData(index);
 
         // A reward is granted only if it is unclaimed and its index is below the streak. For
