@@ -775,7 +775,7 @@ public class MainMenuUIView : EMonoBehaviour
     rankBadge.sprite = badge;
 
     profileExtendedPic.texture = pic;
-    profileExtendedNameText.text = name.ToUpper(); ;
+    profileExtendedNameText.text = name.ToUpper();
     rankExtendedBadge.sprite = badge;
   }
   public void SetPlayerStats(string stats)
@@ -786,53 +786,53 @@ public class MainMenuUIView : EMonoBehaviour
   public void SetScore(params object[] args)
   {
     int score = (int)args[0];
-    Transform elem = profileStat.GetChild(0).transform;
-    elem.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", score);
+    Transform scoreStat = profileStat.GetChild(0).transform;
+    scoreStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", score);
 
-    Transform elem2 = profileExtendedStat.GetChild(0).transform;
-    elem2.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", score);
+    Transform expandedScoreStat = profileExtendedStat.GetChild(0).transform;
+    expandedScoreStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", score);
   }
 
   public void SetPlayerStats(int highestScore, int bestDistance, int totalOrbs)
   {
-    Transform elem = profileStat.GetChild(0).transform;
-    elem.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", highestScore);
+    Transform scoreStat = profileStat.GetChild(0).transform;
+    scoreStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", highestScore);
 
-    Transform elem2 = profileStat.GetChild(1).transform;
-    elem2.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0} M", bestDistance);
+    Transform distanceStat = profileStat.GetChild(1).transform;
+    distanceStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0} M", bestDistance);
 
-    Transform elem3 = profileStat.GetChild(2).transform;
-    elem3.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", totalOrbs);
+    Transform orbsStat = profileStat.GetChild(2).transform;
+    orbsStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", totalOrbs);
   }
 
   public void SetExpandedPlayerStats(int highestScore, int bestDistance, int totalOrbs, int sector, int multiplier, int nearMiss, int destroyed, int jumps, string time)
   {
-    Transform elem = profileExtendedStat.GetChild(0).transform;
-    elem.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", highestScore);
+    Transform scoreStat = profileExtendedStat.GetChild(0).transform;
+    scoreStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", highestScore);
 
-    Transform elem2 = profileExtendedStat.GetChild(1).transform;
-    elem2.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0} M", bestDistance);
+    Transform distanceStat = profileExtendedStat.GetChild(1).transform;
+    distanceStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0} M", bestDistance);
 
-    Transform elem3 = profileExtendedStat.GetChild(2).transform;
-    elem3.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", totalOrbs);
+    Transform orbsStat = profileExtendedStat.GetChild(2).transform;
+    orbsStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", totalOrbs);
 
-    Transform elem4 = profileExtendedStat.GetChild(3).transform;
-    elem4.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", sector);
+    Transform sectorStat = profileExtendedStat.GetChild(3).transform;
+    sectorStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", sector);
 
-    Transform elem5 = profileExtendedStat.GetChild(4).transform;
-    elem5.Find("TextScore").GetComponent<Text>().text = string.Format("x {0:N0}", multiplier);
+    Transform multiplierStat = profileExtendedStat.GetChild(4).transform;
+    multiplierStat.Find("TextScore").GetComponent<Text>().text = string.Format("x {0:N0}", multiplier);
 
-    Transform elem6 = profileExtendedStat.GetChild(5).transform;
-    elem6.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", nearMiss);
+    Transform nearMissStat = profileExtendedStat.GetChild(5).transform;
+    nearMissStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", nearMiss);
 
-    Transform elem7 = profileExtendedStat.GetChild(6).transform;
-    elem7.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", destroyed);
+    Transform destroyedStat = profileExtendedStat.GetChild(6).transform;
+    destroyedStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", destroyed);
 
-    Transform elem8 = profileExtendedStat.GetChild(7).transform;
-    elem8.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", jumps);
+    Transform jumpsStat = profileExtendedStat.GetChild(7).transform;
+    jumpsStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0:N0}", jumps);
 
-    Transform elem9 = profileExtendedStat.GetChild(8).transform;
-    elem9.Find("TextScore").GetComponent<Text>().text = string.Format("{0}", time);
+    Transform timeStat = profileExtendedStat.GetChild(8).transform;
+    timeStat.Find("TextScore").GetComponent<Text>().text = string.Format("{0}", time);
   }
 
   public void SetPlayerClass(string pclass)
