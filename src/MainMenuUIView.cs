@@ -1339,15 +1339,15 @@ public class MainMenuUIView : EMonoBehaviour
     SetNewWorldTimer((TimeManager.WorldExpirySeconds - TimeManager.CurrentSeconds) * System.TimeSpan.TicksPerSecond);
   }
 
-  public void SetNewWorldTimer(long seconds)
+  public void SetNewWorldTimer(long ticks)
   {
-    System.TimeSpan time = new System.TimeSpan(seconds);
+    System.TimeSpan time = new System.TimeSpan(ticks);
     if (worldTimerText.IsActive())
     {
-        string timeStr = seconds >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN", time.Hours, time.Minutes) : string.Format("{0}MIN {1}SEC", time.Minutes, time.Seconds);
+        string timeStr = ticks >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN", time.Hours, time.Minutes) : string.Format("{0}MIN {1}SEC", time.Minutes, time.Seconds);
         worldTimerText.text = timeStr;
         expandedWorldTimerText.text = timeStr;
-        SetWorldSlider(TimeManager.CurrentDayNumber, seconds / System.TimeSpan.TicksPerSecond);
+        SetWorldSlider(TimeManager.CurrentDayNumber, ticks / System.TimeSpan.TicksPerSecond);
     }
   }
 

@@ -54,12 +54,12 @@ public class RewardElement : MonoBehaviour {
         }
     }
 
-    public void SetTimer(long seconds)
+    public void SetTimer(long ticks)
     {
-        System.TimeSpan t = new System.TimeSpan(seconds);
+        System.TimeSpan t = new System.TimeSpan(ticks);
         if (textTimer.IsActive())
         {
-            var text = seconds >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN",t.Hours, t.Minutes) : string.Format("{0}MIN {1}SEC",t.Minutes, t.Seconds);
+            var text = ticks >= System.TimeSpan.TicksPerHour ? string.Format("{0}H {1}MIN",t.Hours, t.Minutes) : string.Format("{0}MIN {1}SEC",t.Minutes, t.Seconds);
             textTimer.text = text;   
         }
     }
