@@ -25,7 +25,7 @@ public class MissionManager :MonoSingleton<MissionManager>
     List<DataMission> sectorMission = new List<DataMission>();
     List<DataMission> orbsMission = new List<DataMission>();
     List<DataMission> nearmissMission = new List<DataMission>();
-    List<DataMission> powerupMission = new List<DataMission>();
+    List<DataMission> multiplierMission = new List<DataMission>();
     List<DataMission> jumpMission = new List<DataMission>();
 
     List<DataMission> dailyMission = new List<DataMission>();
@@ -34,7 +34,7 @@ public class MissionManager :MonoSingleton<MissionManager>
     /// MissionType; ShuffleInt reorders it in place.
     /// </summary>
     int maxMission =3;
-    int[] missionCount = {0,1,2,3,4,5};
+    int[] missionTypeValues = {0,1,2,3,4,5};
     #endregion
 
     public int dailyMissionCount{
@@ -89,7 +89,7 @@ public class MissionManager :MonoSingleton<MissionManager>
        // still have a mission. GetMission returns null when a type has no unfinished, non-current
        // mission; that type is passed over for the next one.
        if(dailyMission.Count <=0){
-            int[] preAssignedMission = ShuffleInt(missionCount);
+            int[] preAssignedMission = ShuffleInt(missionTypeValues);
             for (int i = 0; i < preAssignedMission.Length && dailyMission.Count < maxMission; i++)
             {
             MissionType type = (MissionType)preAssignedMission[i];
@@ -188,7 +188,7 @@ public class MissionManager :MonoSingleton<MissionManager>
         missionDictionary.Add(MissionType.Orbs, orbsMission);
         missionDictionary.Add(MissionType.NearMiss, nearmissMission);
         missionDictionary.Add(MissionType.Sector, sectorMission);
-        missionDictionary.Add(MissionType.Multiplier, powerupMission);
+        missionDictionary.Add(MissionType.Multiplier, multiplierMission);
         missionDictionary.Add(MissionType.Jump, jumpMission);
     }
 
@@ -224,7 +224,7 @@ public class MissionManager :MonoSingleton<MissionManager>
                 sectorMission.Add(data);
                 break;
             case MissionType.Multiplier:
-                powerupMission.Add(data);
+                multiplierMission.Add(data);
                 break;
         }
     }
