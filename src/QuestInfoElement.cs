@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using DataHandler = Bingo.Talrorex.DataHandler;
-using MissionData = global::MissionData;
 
 public class QuestInfoElement : MonoBehaviour
 {
@@ -54,7 +53,7 @@ public class QuestInfoElement : MonoBehaviour
     {
         ResetCurrentQuestDisplay(data);
         string nextLineDirection = string.Empty;
-        int questLeft = 0;
+        int questsDone = 0;
         int currentQuestIndex = CurrentQuestIndex(data);
         if (questIndex < 0) MonoSingleton<QuestManager>.Instance.questID = data[currentQuestIndex].id;
         selectedIndex = currentIndex;
@@ -65,19 +64,19 @@ public class QuestInfoElement : MonoBehaviour
         SetRectWidth(mainQuest.transform.Find(data[0].direction).GetComponent<RectTransform>(), GetLineWidth(data[0].direction, true));
         for (int i = 0; i < MAXQUEST; i++)
         {
-            if (data[i].data.isFinished == 0) questLeft++;
+            if (data[i].data.isFinished == 0) questsDone++;
             questArray[i].transform.Find("QuestStatus").GetComponent<Image>().DOKill();
             nextLineDirection = i < MAXQUEST - 1 ? data[i + 1].direction : string.Empty;
             SetQuestStatus(i, data[i].data.isFinished, data[i].data.isCurrent, data[i].position, data[i].index);
             SetQuestLineGuide(i, data[i].data.isFinished, nextLineDirection);
         }
 
-        if (textQuestCount != null) textQuestCount.text = string.Format("{0}/{1}", questLeft, MAXQUEST);
+        if (textQuestCount != null) textQuestCount.text = string.Format("{0}/{1}", questsDone, MAXQUEST);
 
         if (textTitle != null)
         {
             textPath.color = questTypeColor[currentIndex];
-            if (questLeft == MAXQUEST)
+            if (questsDone == MAXQUEST)
             {
                 textTitle.text = "QUEST FINISHED!";
                 textDescription.text = GetFinishedDescription(data[currentQuestIndex]);
