@@ -18,8 +18,8 @@ public class QuestData
         id = _id;
         difficulty = _difficulty;
         data = new MissionData();
-        var status = DataHandler.Load(data, "Quest" + _id);
-        if (!status)
+        var loaded = DataHandler.Load(data, "Quest" + _id);
+        if (!loaded)
         {
             data = new MissionData();
             data.name = "Quest" + _id;
