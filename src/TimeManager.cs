@@ -29,7 +29,6 @@ public class TimeManager {
 	public static DateTime WorldExpiryTime
 	{
 		get {
-			long timeOffset = serverStartupTime + ((long)Time.realtimeSinceStartup);
 			return ToDateTime(WorldExpirySeconds);
 		}
 	}
