@@ -9,10 +9,9 @@ public class EaseHelper
 
     private static float spring(float time, float duration, float overshootOrAmplitude, float period)
     {
-        float num = time / duration;
-        num = Mathf.Clamp01(num);
-        num = (Mathf.Sin(num * 3.14159274f * (0.2f + 2.5f * num * num * num)) * Mathf.Pow(1f - num, 2.2f) + num) * (1f + 1.2f * (1f - num));
-        return num;
+        float t = time / duration;
+        t = Mathf.Clamp01(t);
+        return (Mathf.Sin(t * Mathf.PI * (0.2f + 2.5f * t * t * t)) * Mathf.Pow(1f - t, 2.2f) + t) * (1f + 1.2f * (1f - t));
     }
 
     public static EaseFunction Spring = spring;
