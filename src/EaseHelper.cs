@@ -4,9 +4,6 @@ using UnityEngine;
 
 public class EaseHelper
 {
-    private static EaseFunction ke;
-    
-
     private static float spring(float time, float duration, float overshootOrAmplitude, float period)
     {
         float t = time / duration;
