@@ -57,7 +57,6 @@ namespace Bingo {
 			return _dict.ContainsKey(key);
 		}
 
-		private ICollection<TKey> _keys;
 		/// <summary>
 		/// Gets an ICollection containing the keys of the underlying dictionary.
 		/// </summary>
@@ -68,8 +67,7 @@ namespace Bingo {
 			get {
 				// Built anew from the keys present at each access, so entries added to or removed
 				// from the source show here as they do in ContainsKey.
-				_keys = new ReadOnlyCollection<TKey>(new List<TKey>(_dict.Keys));
-				return _keys;
+				return new ReadOnlyCollection<TKey>(new List<TKey>(_dict.Keys));
 			}
 		}
 
@@ -93,7 +91,6 @@ namespace Bingo {
 			return _dict.TryGetValue(key, out value);
 		}
 
-		private ICollection<TValue> _values;
 		/// <summary>
 		/// Gets a collection containing the values in the underlying dictionary.
 		/// </summary>
@@ -104,8 +101,7 @@ namespace Bingo {
 			get {
 				// Built anew at each access, as Keys is, so a value replaced in the source shows
 				// here as it does through the indexer.
-				_values = new ReadOnlyCollection<TValue>(new List<TValue>(_dict.Values));
-				return _values;
+				return new ReadOnlyCollection<TValue>(new List<TValue>(_dict.Values));
 			}
 		}
 
