@@ -13,36 +13,36 @@ public class IntroController : StateController<StateModel, IntroView>
 
 	public void Initialize()
 	{
-		base.view.Initialize();
+		view.Initialize();
 	}
 
 	public void AnimatePreIntro(TweenCallback callback)
 	{
-		base.view.AnimatePreIntro(callback);
+		view.AnimatePreIntro(callback);
 	}
 
 	public void AnimateIntro2(TweenCallback callback)
 	{
-		base.view.AnimateIntro2(callback);
+		view.AnimateIntro2(callback);
 	}
 
 	public void DisplaySectorIntro(int sector, float distance)
 	{
-		base.view.DisplaySectorIntro(sector, distance);
+		view.DisplaySectorIntro(sector, distance);
 	}
 
 	public void SetIntroSectorText(int sector, float distance)
 	{
-		base.view.SetIntroSectorText(sector, distance);
+		view.SetIntroSectorText(sector, distance);
 	}
 
 	public void HideMovieLine()
 	{
-		base.view.HideMovieLine();
+		view.HideMovieLine();
 	}
 
 	public void ShowMovieLine()
 	{
-		base.view.ShowMovieLine(1f);
+		view.ShowMovieLine(1f);
 	}
 }

@@ -81,19 +81,19 @@ public class IntroView : StateView
 	public override void Awake()
 	{
 		base.Awake();
-		imgMovieLineTop = images["MovieLineTop"];
-		imgMovieLineBottom = images["MovieLineBottom"];
-		imgBoxPanel = images["ImageBoxPanel"];
-		imgBlackShade = images["ImageBlackShade"];
-		imgHeader = images["ImageHeader"];
-		imgIntro1 = rects["Intro1"];
-		imgIntro2 = rects["Intro2"];
+		imgMovieLineTop = images[stringMovieLineTop];
+		imgMovieLineBottom = images[stringMovieLineBottom];
+		imgBoxPanel = images[stringIntroOverlay];
+		imgBlackShade = images[stringBlackShade];
+		imgHeader = images[stringImageHeader];
+		imgIntro1 = rects[stringIntro1];
+		imgIntro2 = rects[stringIntro2];
 		imgBlackShade.enabled = false;
 		shadeGameObject = imgBlackShade.gameObject;
-		buttonTap = buttons["ButtonTap"];
-		txtSector = texts["TextSector"];
-		txtSectorDistance = texts["TextSectorDistance"];
-		txtHeaderTitle = texts["TextTitle"];
+		buttonTap = buttons[stringButtonTap];
+		txtSector = texts[stringTextSector];
+		txtSectorDistance = texts[stringTextSectorDistance];
+		txtHeaderTitle = texts[stringHeaderTitle];
 		overlaySize = imgBoxPanel.rectTransform.sizeDelta;
 		headerSize = imgHeader.rectTransform.sizeDelta;
 		headerTitlePos = txtHeaderTitle.rectTransform.anchoredPosition;
@@ -118,12 +118,12 @@ public class IntroView : StateView
 		imgMovieLineBottom.rectTransform.anchoredPosition = Vector2.zero;
 		buttonTap.interactable = false;
 		animateIntroOnce = false;
-		shadeGameObject.SetActive(value: false);
+		shadeGameObject.SetActive(false);
 		imgBoxPanel.rectTransform.sizeDelta = new Vector2(overlaySize.x, 0f);
 		imgHeader.rectTransform.sizeDelta = new Vector2(headerSize.x, 0f);
 		txtHeaderTitle.rectTransform.anchoredPosition = new Vector2(2100f, headerTitlePos.y);
-		imgIntro1.gameObject.SetActive(value: true);
-		imgIntro2.gameObject.SetActive(value: false);
+		imgIntro1.gameObject.SetActive(true);
+		imgIntro2.gameObject.SetActive(false);
 	}
 
 	private void KillObjectTween()
@@ -137,7 +137,7 @@ public class IntroView : StateView
 
 	public void AnimatePreIntro(TweenCallback callback)
 	{
-		shadeGameObject.SetActive(value: true);
+		shadeGameObject.SetActive(true);
 		AnimateIntro1(callback);
 	}
 
@@ -211,15 +211,15 @@ public class IntroView : StateView
 				.AppendCallback(callback)
 				.OnComplete(delegate
 				{
-					shadeGameObject.SetActive(value: false);
+					shadeGameObject.SetActive(false);
 				});
 		}
 	}
 
 	private void ChangeIntro()
 	{
-		imgIntro1.gameObject.SetActive(value: false);
-		imgIntro2.gameObject.SetActive(value: true);
+		imgIntro1.gameObject.SetActive(false);
+		imgIntro2.gameObject.SetActive(true);
 	}
 
 	public void SetIntroSectorText(int sector, float distance)
@@ -238,7 +238,7 @@ public class IntroView : StateView
 		Debug.LogWarning("Display sector intro");
 		txtHeaderTitle.text = ((sector != 1) ? "NEW SECTOR ACCESS" : "SECTOR ACCESS");
 		txtHeaderTitle.rectTransform.DOAnchorPos(new Vector3(2100f, headerTitlePos.y), 0f);
-		shadeGameObject.SetActive(value: true);
+		shadeGameObject.SetActive(true);
 		SetIntroSectorText(sector, distance);
 		Messenger.Send(GameEventTags.SHOWINGAME, false, 1f);
 		ChangeIntro();
@@ -268,6 +268,6 @@ public class IntroView : StateView
 	{
 		Messenger.Send(GameEventTags.ONGAMESTARTED, true, true);
 		HideMovieLine();
-		shadeGameObject.SetActive(value: false);
+		shadeGameObject.SetActive(false);
 	}
 }
