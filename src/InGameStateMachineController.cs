@@ -260,10 +260,10 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 		base.Awake();
 		InjectProperties(this);
 		shipController = GetComponentInChildren<ShipController>();
-		replayLastRunShipController = base.transform.GetChild(1).Find("GhostController/LastRunShip").GetComponent<ReplayShipController>();
-		replayBestRunShipController = base.transform.GetChild(1).Find("GhostController/BestShip").GetComponent<ReplayShipController>();
-		replayLastRunRecorder = base.transform.GetChild(1).Find("GhostController/ReplayLastRunRecorder").GetComponent<ReplayRecorder>();
-		replayBestRunRecorder = base.transform.GetChild(1).Find("GhostController/ReplayBestRunRecorder").GetComponent<ReplayRecorder>();
+		replayLastRunShipController = transform.GetChild(1).Find("GhostController/LastRunShip").GetComponent<ReplayShipController>();
+		replayBestRunShipController = transform.GetChild(1).Find("GhostController/BestShip").GetComponent<ReplayShipController>();
+		replayLastRunRecorder = transform.GetChild(1).Find("GhostController/ReplayLastRunRecorder").GetComponent<ReplayRecorder>();
+		replayBestRunRecorder = transform.GetChild(1).Find("GhostController/ReplayBestRunRecorder").GetComponent<ReplayRecorder>();
 		Messenger.AddListener(GameEventTags.GAMEOVER, OnGameOver);
 		Messenger.AddListener(GameEventTags.SHOWINGAME, OnShowIngame);
 		Messenger.AddListener(RecordEvent.STARTRECORD, OnStartRecord);
@@ -372,9 +372,9 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 			Vector3 position = shipController.shipWorld.position;
 			position.z = startGhostPosition;
 			shipController.shipWorld.position = position;
-			Vector3 localPosition = terrainController.domeTransform.position;
-			localPosition.z = startGhostPosition;
-			terrainController.domeTransform.localPosition = localPosition;
+			Vector3 domePosition = terrainController.domeTransform.position;
+			domePosition.z = startGhostPosition;
+			terrainController.domeTransform.localPosition = domePosition;
 			shipZoffset = startGhostPosition;
 			endLineOffset = 0f;
 			if (!firstPlay)
@@ -425,9 +425,9 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 
 	public float GetShipDistance()
 	{
-		float num = shipController.shipWorld.position.z - shipZoffset;
-		num = Mathf.Clamp(num, 0f, num);
-		return num;
+		float distance = shipController.shipWorld.position.z - shipZoffset;
+		distance = Mathf.Clamp(distance, 0f, distance);
+		return distance;
 	}
 
 	public Transform GetShipTransform()
@@ -493,9 +493,9 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 	{
 		if (shipController.IsControlEnabled())
 		{
-			float num = GetShipDistance() - sectorDistanceOffset;
-			inGameStateController.UpdateSectorProgress(num, sectorDistance);
-			if (num / sectorDistance >= 1f && !onUpdateSectorProgress)
+			float shipDistance = GetShipDistance() - sectorDistanceOffset;
+			inGameStateController.UpdateSectorProgress(shipDistance, sectorDistance);
+			if (shipDistance / sectorDistance >= 1f && !onUpdateSectorProgress)
 			{
 				onUpdateSectorProgress = true;
 				shipEndSectorPos = GetShipDistance();
@@ -506,27 +506,27 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 
 	private void LoadGhostData()
 	{
-		string text = Application.persistentDataPath + "/Film.txt";
-		string text2 = null;
+		string filmPath = Application.persistentDataPath + "/Film.txt";
+		string filmText = null;
 		currentSeed = ulong.Parse(PlayerPrefs.GetString("WorldSeed", "0")).ToString("X16");
-		if (!File.Exists(text))
+		if (!File.Exists(filmPath))
 		{
-			File.Create(text).Dispose();
-			text2 = string.Empty;
+			File.Create(filmPath).Dispose();
+			filmText = string.Empty;
 		}
 		else
 		{
-			text2 = File.ReadAllText(text);
+			filmText = File.ReadAllText(filmPath);
 		}
-		if (string.IsNullOrEmpty(text2.Trim()))
+		if (string.IsNullOrEmpty(filmText.Trim()))
 		{
 			bestRunFilm = null;
 			return;
 		}
-		string text3 = text2.Substring(text2.Length - 16, 16);
-		if (text3.Equals(currentSeed))
+		string filmSeed = filmText.Substring(filmText.Length - 16, 16);
+		if (filmSeed.Equals(currentSeed))
 		{
-			string json = text2.Substring(0, text2.Length - 16);
+			string json = filmText.Substring(0, filmText.Length - 16);
 			bestRunFilm = replayBestRunRecorder.ImportFilmFromJSON(json);
 		}
 	}
@@ -643,17 +643,17 @@ public class InGameStateMachineController : StateMachineController<InGameStateMa
 
 	private void OnStopRecord(params object[] args)
 	{
-		bool flag = (bool)args[0];
+		bool isNewBestScore = (bool)args[0];
 		if (replayLastRunRecorder.IsRecording)
 		{
 			recordingLastRunFilm = replayLastRunRecorder.StopRecording();
 			playbackLastRunFilm = recordingLastRunFilm;
-			if (flag)
+			if (isNewBestScore)
 			{
 				recordingBestRunFilm = recordingLastRunFilm;
-				string text = replayBestRunRecorder.ExportFilmAsJSON(recordingBestRunFilm);
-				text += currentSeed;
-				File.WriteAllText(Application.persistentDataPath + "/Film.txt", text);
+				string filmText = replayBestRunRecorder.ExportFilmAsJSON(recordingBestRunFilm);
+				filmText += currentSeed;
+				File.WriteAllText(Application.persistentDataPath + "/Film.txt", filmText);
 			}
 		}
 		isGhostPlayingBack = false;
