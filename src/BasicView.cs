@@ -33,7 +33,7 @@ public class BasicView : View
             }
         }
 
-        if ((Object)result == null)
+        if (result == null)
         {
             Debug.LogError("Object not found!");
         }

@@ -19,7 +19,7 @@ public class EnemyModel : Model {
 		GameObject enemyShip = Resources.Load<GameObject>(path);
 
 		for (int i = 0; i < this.maxEnemy; i++) {
-			GameObject tempEnemyShip = (GameObject)Instantiate(enemyShip);
+			GameObject tempEnemyShip = Instantiate(enemyShip);
 
 			tempEnemyShip.transform.SetParent(this.transform);
 			tempEnemyShip.transform.localPosition = Vector3.zero;

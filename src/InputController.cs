@@ -209,7 +209,7 @@ public class InputController : Controller
             if (touch.phase == TouchPhase.Moved)
             {
                 Vector3 deltaPos = touch.position;
-                Vector3 norm = (deltaPos - (Vector3)direction).normalized;
+                Vector3 norm = (deltaPos - direction).normalized;
                 if (norm.y >= 0.98f)
                 {
                     isSwiped = true;
