@@ -358,8 +358,7 @@ public class InGameStateController : StateController<InGameStateModel, InGameSta
 
     private void AnimateIntro()
     {
-        TweenCallback callback = StartGame;
-        introController.AnimatePreIntro(callback);
+        introController.AnimatePreIntro(StartGame);
     }
 
     public void SetIntroSectorText(int sector, float distance)

@@ -155,7 +155,6 @@ public class Projectile : EMonoBehaviour
 
     private IEnumerator MoveProjectile(Vector3 direction)
     {
-        YieldInstruction yi = new WaitForFixedUpdate();
         // 500 units per second for GUN, 700 for any other type.
         var speed = type == ProjectileType.GUN ? 500 : 700;
         while (isActive)
