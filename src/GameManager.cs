@@ -45,19 +45,7 @@ public class GameManager : MonoSingleton<GameManager>
     #region my epic variable names
     public static float distance { get; set; }
 
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private static float ln;
-    public static float orbs
-    {
-        get
-        {
-            return ln;
-        }
-        set
-        {
-            ln = value;
-        }
-    }
+    public static float orbs { get; set; }
 
     public static float orbsWithRestriction { get; set; }
 
