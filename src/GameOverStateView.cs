@@ -108,9 +108,9 @@ public class GameOverStateView : StateView {
 
     int cameraLayerMask;
 
-    Tweener tween1;
-    Tweener tween2;
-    Tweener tween3;
+    Tweener orbBestTween;
+    Tweener multiplierBestTween;
+    Tweener distanceBestTween;
 
     public override void Awake () {
         base.Awake ();
@@ -425,7 +425,7 @@ public class GameOverStateView : StateView {
 
             dataController.levelData.orbBestScore = dataController.levelData.orb;
 
-            tween1 = imgOrbBest.rectTransform.DOScale (Vector3.one, 0.1f).SetEase (EaseHelper.Spring).SetDelay (1.95f).OnComplete (
+            orbBestTween = imgOrbBest.rectTransform.DOScale (Vector3.one, 0.1f).SetEase (EaseHelper.Spring).SetDelay (1.95f).OnComplete (
                 () => AudioManager.Play ("BestScore", "SFX_Battle", false)
             ).OnStart (() => imgOrbBest.gameObject.SetActive (true));
         }
@@ -434,7 +434,7 @@ public class GameOverStateView : StateView {
 
             dataController.levelData.multiplierBestScore = dataController.levelData.multiplier;
 
-            tween2 = imgMultiplierBest.rectTransform.DOScale (Vector3.one, 0.1f).SetEase (EaseHelper.Spring).SetDelay (3.15f)
+            multiplierBestTween = imgMultiplierBest.rectTransform.DOScale (Vector3.one, 0.1f).SetEase (EaseHelper.Spring).SetDelay (3.15f)
                 .OnStart (() => imgMultiplierBest.gameObject.SetActive (true))
                 .OnComplete (() => AudioManager.Play ("BestScore", "SFX_Battle", false));
         }
@@ -443,7 +443,7 @@ public class GameOverStateView : StateView {
 
             dataController.levelData.distanceBestScore = dataController.levelData.distance;
 
-            tween3 = imgDistanceHighScore.rectTransform.DOScale (Vector3.one, 0.1f).SetEase (EaseHelper.Spring).SetDelay (4.95f)
+            distanceBestTween = imgDistanceHighScore.rectTransform.DOScale (Vector3.one, 0.1f).SetEase (EaseHelper.Spring).SetDelay (4.95f)
                 .OnStart (() => {
                     ((GameStateMachineController) StateMachineController.root).Blink (0.1f, 0.1f);
                     imgDistanceHighScore.gameObject.SetActive (true);
@@ -468,9 +468,9 @@ public class GameOverStateView : StateView {
             goSequence.Kill (true);
             soundSequence.Kill (true);
 
-            tween1.Kill (true);
-            tween2.Kill (true);
-            tween3.Kill (true);
+            orbBestTween.Kill (true);
+            multiplierBestTween.Kill (true);
+            distanceBestTween.Kill (true);
 
         } else if (callback != null)
             callback ();

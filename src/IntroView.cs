@@ -257,8 +257,8 @@ public class IntroView : StateView
 			.Append(imgBoxPanel.rectTransform.DOSizeDelta(new Vector3(overlaySize.x, 0f), 0.2f))
 			.Join(imgHeader.rectTransform.DOSizeDelta(new Vector3(headerSize.x, 0f), 0.2f))
 			.AppendCallback(DisplaySectorCallBack);
-		Sequence s2 = DOTween.Sequence();
-		s2.AppendInterval(1f).AppendCallback(delegate
+		Sequence clickSequence = DOTween.Sequence();
+		clickSequence.AppendInterval(1f).AppendCallback(delegate
 		{
 			AudioManager.Play("Click2", "SFX_Battle");
 		});

@@ -51,8 +51,8 @@ public class ProjectileModel : Model {
 			return;
 		}
 		GameObject prefab = Resources.Load<GameObject> (path);
-		GameObject prefab2 = Resources.Load<GameObject> (missilePath);
-		GameObject prefab3 = Resources.Load<GameObject> (laserPath);
+		GameObject missilePrefab = Resources.Load<GameObject> (missilePath);
+		GameObject laserPrefab = Resources.Load<GameObject> (laserPath);
 		for (int i = 0; i < maxProjectile; i++){
 			GameObject go = UnityEngine.Object.Instantiate<GameObject> (prefab);
 			go.transform.SetParent (transform);
@@ -61,13 +61,13 @@ public class ProjectileModel : Model {
 			_projectileList.Add (go.GetComponent<Projectile> ());
 
 
-			go = UnityEngine.Object.Instantiate<GameObject> (prefab3);
+			go = UnityEngine.Object.Instantiate<GameObject> (laserPrefab);
 			go.transform.SetParent (transform);
 			go.transform.localPosition = Vector3.zero;
 			go.SetActive (false);
 			_laserList.Add (go.GetComponent<Projectile> ());
 
-			go = UnityEngine.Object.Instantiate<GameObject> (prefab2);
+			go = UnityEngine.Object.Instantiate<GameObject> (missilePrefab);
 			go.transform.SetParent (transform);
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localEulerAngles = new Vector3 (0, 180, 0);
