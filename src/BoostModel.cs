@@ -31,7 +31,7 @@ public class BoostModel : Model
             _prefabBoost = Resources.Load<GameObject>(_pathBoost);
             for (int i = 0; i < maxBoostCount; i++)
             {
-                GameObject orbGo = Instantiate(_prefabBoost) as GameObject;
+                GameObject orbGo = Instantiate(_prefabBoost);
                 orbGo.transform.SetParent(this.transform);
                 orbGo.SetActive(false);
                 _prefabListBoost.Add(orbGo);

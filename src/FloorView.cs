@@ -34,7 +34,7 @@ public class FloorView : Bingo.View
     {
         if (domeGO == null)
         {
-            domeGO = Instantiate(model.domePrefab) as GameObject;
+            domeGO = Instantiate(model.domePrefab);
             domeGO.transform.SetParent(transform);
         }
 
@@ -56,7 +56,7 @@ public class FloorView : Bingo.View
 
             for (int j = -centerIndex; j < tileSize - centerIndex; j++)
             {
-                GameObject floorGO = Instantiate(prefab) as GameObject;
+                GameObject floorGO = Instantiate(prefab);
                 floorGO.name = "x: " + i + " y: " + j;
                 floorGO.transform.SetParent(transform);
 
