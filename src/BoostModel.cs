@@ -31,10 +31,10 @@ public class BoostModel : Model
             _prefabBoost = Resources.Load<GameObject>(_pathBoost);
             for (int i = 0; i < maxBoostCount; i++)
             {
-                GameObject orbGo = Instantiate(_prefabBoost);
-                orbGo.transform.SetParent(this.transform);
-                orbGo.SetActive(false);
-                _prefabListBoost.Add(orbGo);
+                GameObject boost = Instantiate(_prefabBoost);
+                boost.transform.SetParent(this.transform);
+                boost.SetActive(false);
+                _prefabListBoost.Add(boost);
             }
         }
         else
@@ -48,9 +48,9 @@ public class BoostModel : Model
         Debug.Log("Reset Orb");
         for (int i = 0; i < _prefabListBoost.Count; i++)
         {
-            GameObject orbGo = _prefabListBoost[i];
-            orbGo.transform.position = Vector3.one * -1000;
-            orbGo.SetActive(false);
+            GameObject boost = _prefabListBoost[i];
+            boost.transform.position = Vector3.one * -1000;
+            boost.SetActive(false);
         }
     }
 }

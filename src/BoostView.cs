@@ -15,11 +15,11 @@ public class BoostView : View
         {
             if(_boostModel)
             {
-                GameObject orbGo = _boostModel.prefabList[0];
-                orbGo.SetActive(true);
-                _boostModel.prefabList.Remove(orbGo);
-                _boostModel.prefabList.Add(orbGo);
-                return orbGo;
+                GameObject boost = _boostModel.prefabList[0];
+                boost.SetActive(true);
+                _boostModel.prefabList.Remove(boost);
+                _boostModel.prefabList.Add(boost);
+                return boost;
             }
             return null;
         }
@@ -32,9 +32,9 @@ public class BoostView : View
 
     public void PlaceBoost(Vector3 startPosition)
     {
-        GameObject orbGo = GetBoost;
-        orbGo.transform.position = startPosition;
-        orbGo.GetComponent<Boost>().Initialize();
+        GameObject boostGo = GetBoost;
+        boostGo.transform.position = startPosition;
+        boostGo.GetComponent<Boost>().Initialize();
     }
 
 }
