@@ -174,8 +174,8 @@ public class Box : MonoBehaviour
             {
                 position.y = -2;
                 // move left or right depending on direction of rotation
-                float yRot2 = Random.Range(0, 2) == 0 ? -1 : 1;
-                obstacle.transform.localScale = new Vector3(yRot2, 1, 1);
+                float tiltSide = Random.Range(0, 2) == 0 ? -1 : 1;
+                obstacle.transform.localScale = new Vector3(tiltSide, 1, 1);
             }
 
             box.position = position;

@@ -117,35 +117,33 @@ public class FloorView : Bingo.View
                 break;
 
             case Direction.Left:
-                List<GameObject> subfloor2 = floorList[tileSize - 1];
+                List<GameObject> leftSubfloor = floorList[tileSize - 1];
 
                 for (int i = 0; i < tileSize; i++)
                 {
                     floorGO = floorList[0][i];
                     referenceFloorGO = floorList[tileSize - 1][i];
 
-                    Vector3 offset = Vector3.right * floorSize;
                     referenceFloorGO.transform.localPosition = floorGO.transform.localPosition - Vector3.right * floorSize;
                 }
 
                 floorList.RemoveAt(tileSize - 1);
-                floorList.Insert(0, subfloor2);
+                floorList.Insert(0, leftSubfloor);
                 break;
 
             case Direction.Right:
-                List<GameObject> subfloor = floorList[0];
+                List<GameObject> rightSubfloor = floorList[0];
 
                 for (int i = 0; i < tileSize; i++)
                 {
                     floorGO = floorList[0][i];
                     referenceFloorGO = floorList[tileSize - 1][i];
 
-                    Vector3 offset = Vector3.right * floorSize;
                     floorGO.transform.localPosition = referenceFloorGO.transform.localPosition + Vector3.right * floorSize;
                 }
 
                 floorList.Remove(floorList[0]);
-                floorList.Add(subfloor);
+                floorList.Add(rightSubfloor);
                 break;
         }
     }

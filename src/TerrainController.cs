@@ -293,7 +293,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
                 break;
 
             case Direction.LEFT:
-                List<GameObject> terrain2 = gridTerrain[size - 1];
+                List<GameObject> leftTerrain = gridTerrain[size - 1];
 
                 for (int i = 0; i < size; i++)
                 {
@@ -304,11 +304,11 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
                 }
 
                 gridTerrain.RemoveAt(size - 1);
-                gridTerrain.Insert(0, terrain2);
+                gridTerrain.Insert(0, leftTerrain);
                 break;
 
             case Direction.RIGHT:
-                List<GameObject> terrain = gridTerrain[0];
+                List<GameObject> rightTerrain = gridTerrain[0];
 
                 for (int i = 0; i < size; i++)
                 {
@@ -319,7 +319,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
                 }
 
                 gridTerrain.Remove(gridTerrain[0]);
-                gridTerrain.Add(terrain);
+                gridTerrain.Add(rightTerrain);
                 break;
         }
     }
