@@ -271,8 +271,7 @@ public class LevelController : Bingo.Controller<SonicSurge, LevelModel, LevelVie
 
     public float GetUpdatedDistance()
     {
-        float dist = sectorDistance - ingameController.sectorDistanceOffset - ingameController.shipZoffset;
-        return dist;
+        return sectorDistance - ingameController.sectorDistanceOffset - ingameController.shipZoffset;
     }
 
     /// <summary>

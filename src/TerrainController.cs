@@ -55,8 +55,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
 
     public void Initialize()
     {
-        string work = PlayerPrefs.GetString("WorldSeed", "0");
-        ulong seed = ulong.Parse(work);
+        ulong seed = ulong.Parse(PlayerPrefs.GetString("WorldSeed", "0"));
         PatternLevelController.Instance.SetSeed(seed);
 
         terrainManager.ResetPosition();
@@ -250,8 +249,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
     }
     private Transform GetCenterTerrain()
     {
-        Transform centerTerrain = gridTerrain[centerIndex][centerIndex].transform;
-        return centerTerrain;
+        return gridTerrain[centerIndex][centerIndex].transform;
     }
 
     private void RecyleTerrain(Direction direction)

@@ -52,8 +52,7 @@ public class TerrainTest : MonoBehaviour {
     }
 
     Transform GetCenterTerrain() {
-        Transform centerTerrain = m_gridTerrain[m_centerIndex][m_centerIndex].transform;
-        return centerTerrain;
+        return m_gridTerrain[m_centerIndex][m_centerIndex].transform;
     }
 
     void RecyleTerrain(Direction direction) {
