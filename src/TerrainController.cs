@@ -55,8 +55,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
 
     public void Initialize()
     {
-        string work = PlayerPrefs.GetString("WorldSeed", "0");
-        ulong seed = ulong.Parse(work);
+        ulong seed = ulong.Parse(PlayerPrefs.GetString("WorldSeed", "0"));
         PatternLevelController.Instance.SetSeed(seed);
 
         terrainManager.ResetPosition();
@@ -250,8 +249,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
     }
     private Transform GetCenterTerrain()
     {
-        Transform centerTerrain = gridTerrain[centerIndex][centerIndex].transform;
-        return centerTerrain;
+        return gridTerrain[centerIndex][centerIndex].transform;
     }
 
     private void RecyleTerrain(Direction direction)
@@ -293,7 +291,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
                 break;
 
             case Direction.LEFT:
-                List<GameObject> terrain2 = gridTerrain[size - 1];
+                List<GameObject> leftTerrain = gridTerrain[size - 1];
 
                 for (int i = 0; i < size; i++)
                 {
@@ -304,11 +302,11 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
                 }
 
                 gridTerrain.RemoveAt(size - 1);
-                gridTerrain.Insert(0, terrain2);
+                gridTerrain.Insert(0, leftTerrain);
                 break;
 
             case Direction.RIGHT:
-                List<GameObject> terrain = gridTerrain[0];
+                List<GameObject> rightTerrain = gridTerrain[0];
 
                 for (int i = 0; i < size; i++)
                 {
@@ -319,7 +317,7 @@ public class TerrainController : Controller<SonicSurge, TerrainModel, View>
                 }
 
                 gridTerrain.Remove(gridTerrain[0]);
-                gridTerrain.Add(terrain);
+                gridTerrain.Add(rightTerrain);
                 break;
         }
     }
