@@ -151,14 +151,12 @@ public class Film
     /// <summary>
     /// Get frame by index without interpolation.
     /// </summary>
-    /// <param name="time"></param>
+    /// <param name="index">Frame index.</param>
     /// <returns></returns>
-    public FrameInfo EvaluateInt(int time)
+    public FrameInfo EvaluateInt(int index)
     {
-        // The argument is treated as a frame index, not a time, and is clamped the same way as in
-        // GetFrame.
-        FrameInfo currentFrame = frames[Mathf.Clamp(time, 0, frames.Count - 1)];
-        return currentFrame;
+        // The index is clamped the same way as in GetFrame.
+        return frames[Mathf.Clamp(index, 0, frames.Count - 1)];
     }
 
     /// <summary>

@@ -193,12 +193,12 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 	/// Plays back a frame by the specified frame index.
 	/// </summary>
 	/// <param name="film">Film.</param>
-	/// <param name="time">Time.</param>
-	public void PlayAt(Film film, int time)
+	/// <param name="index">Frame index.</param>
+	public void PlayAt(Film film, int index)
 	{
 		// Looks the frame up by index through EvaluateInt; each entry is then applied exactly as
 		// in the time-based overload.
-		var frame = film.EvaluateInt(time);
+		var frame = film.EvaluateInt(index);
 
 		foreach(var kvp in frame.changedTransforms)
 		{
