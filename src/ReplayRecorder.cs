@@ -240,7 +240,7 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 			var frame = film.GetFrame(i);
 			var jsonFrame = new List<object>(4);
 			jsonFrame.Add(frame.time);
-			var i2 = 0;
+			var writtenActorCount = 0;
 			var dict = new Dictionary<string, object>(frame.changedTransforms.Count*2);
 			foreach(var kvp in frame.changedTransforms)
 			{
@@ -300,11 +300,11 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 				if(anyTransformChanged)
 				{
 					dict.Add(nameMapping[kvp.Key], valDict);
-					i2++;
+					writtenActorCount++;
 				}
 			}
 
-			if(i2 > 0)
+			if(writtenActorCount > 0)
 			{
 				jsonFrame.Add(dict);
 				root.Add(jsonFrame);
