@@ -172,21 +172,21 @@ public class ShipTest : MonoBehaviour {
         }
 
         if (!isMaxRotaion && startRotate) {
-            float local = 0;
+            float rotateZ = 0;
             if (turnStatus == 2) {
-                local = 460f;
+                rotateZ = 460f;
             }
             else if (turnStatus == 1) {
-                local = -460f;
+                rotateZ = -460f;
             }
             else if (isTurnRight) {
-                local = -410f;
+                rotateZ = -410f;
             }
             else if (isTurnLeft) {
-                local = 410f;
+                rotateZ = 410f;
             }
-            Debug.Log("Stop Rotate " + local);
-            Vector3 end = new Vector3(currentShipRotation.x, 180, currentShipRotation.z + local);
+            Debug.Log("Stop Rotate " + rotateZ);
+            Vector3 end = new Vector3(currentShipRotation.x, 180, currentShipRotation.z + rotateZ);
             shipTransform.DOLocalRotate(end, 0.5f, RotateMode.FastBeyond360)
                 .OnComplete(() => { stopRotate = false; clampRotation = currentShipRotation.z; });
             startRotate = false;

@@ -340,19 +340,19 @@ public class ShipView : View<SonicSurge>
 
         if (!isMaxRotaion && startRotate)
         {
-                float rotateX = 0;
+                float rotateZ = 0;
 
-               if (turnStatus == 2) rotateX = 460;
-               else if (turnStatus == 1) rotateX = -460;
+               if (turnStatus == 2) rotateZ = 460;
+               else if (turnStatus == 1) rotateZ = -460;
 
                else if (isTurnRight)
-                   rotateX = -410;
+                   rotateZ = -410;
                 else if (isTurnLeft)
-                    rotateX = 410;
+                    rotateZ = 410;
 
-                Debug.Log("Stop Rotate " + rotateX);
+                Debug.Log("Stop Rotate " + rotateZ);
         
-                Vector3 eulerVector = new Vector3(currentShipRotation.x, 180, currentShipRotation.z + rotateX);
+                Vector3 eulerVector = new Vector3(currentShipRotation.x, 180, currentShipRotation.z + rotateZ);
                 shipTransform.DOLocalRotate(eulerVector, 0.5f, RotateMode.FastBeyond360).OnComplete(()=>
                 {
                     stopRotate = false;
