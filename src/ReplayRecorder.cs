@@ -193,12 +193,12 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 	/// Plays back a frame by the specified frame index.
 	/// </summary>
 	/// <param name="film">Film.</param>
-	/// <param name="time">Time.</param>
-	public void PlayAt(Film film, int time)
+	/// <param name="index">Frame index.</param>
+	public void PlayAt(Film film, int index)
 	{
 		// Looks the frame up by index through EvaluateInt; each entry is then applied exactly as
 		// in the time-based overload.
-		var frame = film.EvaluateInt(time);
+		var frame = film.EvaluateInt(index);
 
 		foreach(var kvp in frame.changedTransforms)
 		{
@@ -240,7 +240,7 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 			var frame = film.GetFrame(i);
 			var jsonFrame = new List<object>(4);
 			jsonFrame.Add(frame.time);
-			var i2 = 0;
+			var writtenActorCount = 0;
 			var dict = new Dictionary<string, object>(frame.changedTransforms.Count*2);
 			foreach(var kvp in frame.changedTransforms)
 			{
@@ -300,11 +300,11 @@ public class ReplayRecorder : MonoSingleton<ReplayRecorder>
 				if(anyTransformChanged)
 				{
 					dict.Add(nameMapping[kvp.Key], valDict);
-					i2++;
+					writtenActorCount++;
 				}
 			}
 
-			if(i2 > 0)
+			if(writtenActorCount > 0)
 			{
 				jsonFrame.Add(dict);
 				root.Add(jsonFrame);
